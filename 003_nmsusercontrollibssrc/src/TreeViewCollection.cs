@@ -1,0 +1,180 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using nms_database_lib;
+
+namespace nms_usercontrol_libs.src
+{
+    public class TreeViewCollection : ObservableCollection<PropertyNodeItem>
+    {
+        public TreeViewCollection()
+        { }
+
+        /// <summary>
+        /// Builds the whole tree at once from a flat list linked by NodePID.
+        /// </summary>
+        public TreeViewCollection(List<Tree> treeList)
+        {
+            CreateGenericSiteModelData(treeList);
+        }
+
+        /// <summary>
+        /// Returns only direct children, kept in list order.
+        /// </summary>
+        private List<Tree> GetChildrenNodeItems(List<Tree> treeList,int id)
+        {
+            List<Tree> childrenTree = new List<Tree>();
+            foreach (Tree element in treeList)
+            {
+                if(element.NodePID == id)
+                {
+                    childrenTree.Add(element);
+                }
+            }
+            
+            return childrenTree;
+        }
+
+        /// <summary>
+        /// Searches depth-first through all levels, not just the roots.
+        /// </summary>
+        private bool PropertyNodeExsits(List<PropertyNodeItem> nodeList, int id)
+        {
+            bool flag = false;
+            foreach (PropertyNodeItem element in nodeList)
+            {
+                if(element != null)
+                {
+                    if(element.Id == id)
+                    {
+                        return true;
+                    }
+                    else
+                    {
+                        if(element.Children.Count > 0 )
+                        {
+                            flag = PropertyNodeExsits(element.Children, id);
+                            if(flag)
+                            {
+                                return true;
+                            }
+                        }
+                    }
+                }
+            }//end foreach
+
+            return flag;
+        }
+
+        /// <summary>
+        /// Recursive. The NodePID links must not form a cycle, or the recursion never ends. An
+        /// exception is logged and stops only the remaining children of this node.
+        /// </summary>
+        private void ShowChildrenNodeToTreeView(List<Tree> treeList, PropertyNodeItem element)
+        {
+            try
+            {
+                List<Tree> childList= GetChildrenNodeItems(treeList, element.Id);
+
+                PropertyNodeItem newChild;
+                foreach (var item in childList)
+                {
+                    newChild = new PropertyNodeItem()
+                    {
+                        Id          = item.ID,                
+                        DisplayName = item.DispName,          
+                        NodeId      = item.NodeID,            
+                        NodeType    = (int)item.NodeType,          
+                    };
+
+                    SetTreeViewNodeIcon(newChild);
+                    element.Children.Add(newChild);
+                    ShowChildrenNodeToTreeView(treeList, newChild);
+                }
+            }
+            catch(Exception Ee)
+            {
+                Console.WriteLine(Ee.Message);
+            }
+        }
+
+        /// <summary>
+        /// Node types 1, 2 and 3 map to the city, bts and repeater icons. Any other type leaves
+        /// Icon unset.
+        /// </summary>
+        private void SetTreeViewNodeIcon(PropertyNodeItem nodeItem)
+        {
+            switch (nodeItem.NodeType)
+            {
+                case 2:
+                    {
+                        nodeItem.Icon = "/nms_usercontrol_libs;component/images/bts_16.png";
+                    }
+                    break;
+                case 1:
+                    {
+                        nodeItem.Icon = "/nms_usercontrol_libs;component/images/city_16.png";
+                    }
+                    break;
+                case 3:
+                    {
+                        nodeItem.Icon = "/nms_usercontrol_libs;component/images/repeater_16.png";
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Every entry that is not yet anywhere in the tree becomes a root. Parents should
+        /// therefore come before their children in the list. A child listed first becomes a root
+        /// and is also added again under its parent later.
+        /// </summary>
+        public void CreateGenericSiteModelData(List<Tree> treeList)
+        {
+            foreach (Tree element in treeList)
+            {
+                if(element != null)
+                {
+                    // Entries with node type 1 and NodeID 0 are never shown as roots.
+                    if(element.NodeType == 1 && element.NodeID == 0)
+                    {
+                        continue;
+                    }
+
+                    if(PropertyNodeExsits(Items.ToList<PropertyNodeItem>(), element.ID))
+                    {
+                        continue;
+                    }
+
+                    PropertyNodeItem parentNode = new PropertyNodeItem()
+                    {
+                        Id          = element.ID,                
+                        DisplayName = element.DispName,          
+                        NodeId      = element.NodeID,            
+                        NodeType    = (int)element.NodeType,          
+                    };
+
+                    SetTreeViewNodeIcon(parentNode);
+                    Items.Add(parentNode);
+                    List<Tree> childList = GetChildrenNodeItems(treeList, element.ID);
+                    PropertyNodeItem childNode;
+                    foreach (Tree item in childList)
+                    {
+                        childNode = new PropertyNodeItem()
+                        {
+                            Id          = item.ID,
+                            NodeId      = item.NodeID,
+                            NodeType    = (int)item.NodeType,
+                            DisplayName = item.DispName,
+                        };
+                        
+                        SetTreeViewNodeIcon(childNode);
+                        parentNode.Children.Add(childNode);
+                        ShowChildrenNodeToTreeView(treeList, childNode);
+                    }
+                }//end if
+            }//end foearch
+        }        
+    }
+}

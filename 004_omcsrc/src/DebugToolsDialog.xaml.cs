@@ -1,0 +1,105 @@
+using System;
+using System.Windows;
+using System.Collections.Generic;
+
+
+namespace omc.src
+{
+    /// <summary>
+    /// DebugToolsDialog.xaml 的交互逻辑
+    /// </summary>
+    public partial class DebugToolsDialog : Window
+    {
+        /// <summary>
+        /// The test buttons do nothing unless a handler is attached. Each sends one request element
+        /// built from the same tag, length 1, with a different one-byte value.
+        /// </summary>
+        public event nms_usercontrol_libs.src.DataGridRequestProcessHandler DataGridRequestProcessCompleted;
+        public DebugToolsDialog()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOpenStation_ClickHandler(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (this.DataGridRequestProcessCompleted != null)
+                {
+                    List<nms_usercontrol_libs.src.DataGridElement> elements = new List<nms_usercontrol_libs.src.DataGridElement>();
+                    // The byte value 2 selects the station-opening test.
+                    elements.Add(new nms_usercontrol_libs.src.DataGridElement((ushort)nms_usercontrol_libs.src.DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 2 }));
+                    this.DataGridRequestProcessCompleted(this, new nms_usercontrol_libs.src.DataGridEventArgs(elements,nms_usercontrol_libs.src.DataGridCommand.DataGridRequest));
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+            }
+        }
+
+        private void btnConfigureReport_ClickHandler(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (this.DataGridRequestProcessCompleted != null)
+                {
+                    List<nms_usercontrol_libs.src.DataGridElement> elements = new List<nms_usercontrol_libs.src.DataGridElement>();
+                    // The byte value 5 selects the configuration-report test.
+                    elements.Add(new nms_usercontrol_libs.src.DataGridElement((ushort)nms_usercontrol_libs.src.DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 5 }));
+                    this.DataGridRequestProcessCompleted(this, new nms_usercontrol_libs.src.DataGridEventArgs(elements, nms_usercontrol_libs.src.DataGridCommand.DataGridRequest));
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+            }
+        }
+
+        private void btnPatrolReport_ClickHandler(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (this.DataGridRequestProcessCompleted != null)
+                {
+                    List<nms_usercontrol_libs.src.DataGridElement> elements = new List<nms_usercontrol_libs.src.DataGridElement>();
+                    // The byte value 3 selects the patrol-report test.
+                    elements.Add(new nms_usercontrol_libs.src.DataGridElement((ushort)nms_usercontrol_libs.src.DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 3 }));
+                    this.DataGridRequestProcessCompleted(this, new nms_usercontrol_libs.src.DataGridEventArgs(elements, nms_usercontrol_libs.src.DataGridCommand.DataGridRequest));
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+            }
+        }
+
+
+        /// <summary>
+        /// OK only closes the window; requests are sent at the moment the test buttons are clicked.
+        /// </summary>
+        private void btnCreate_ClickHandler(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+            }
+        }
+
+        private void btnCancel_ClickHandler(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+            }
+        }
+    }
+}

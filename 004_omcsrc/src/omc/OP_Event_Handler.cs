@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+
+namespace omc
+{
+    /// <summary>
+    /// Carries a single Alarm record to a handler.
+    /// </summary>
+    public delegate void AlarmDataGridBusinessHandler(nms_database_lib.Alarm alrm);
+}
