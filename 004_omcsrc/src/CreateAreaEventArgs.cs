@@ -8,6 +8,8 @@ using nms_excel_lib;
 
 namespace omc.src
 {
+    public delegate void CreateAreaDialogEventHandler(object sender, CreateAreaEventArgs e);
+
     /// <summary>
     /// 事件处理类
     /// </summary>

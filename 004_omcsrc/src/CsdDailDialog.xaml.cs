@@ -65,9 +65,9 @@ namespace omc.src
             {
                 CsdDailEnevtHandler(this, new EventArgs());
             }
-            // The window is hidden rather than closed, so the same instance can be shown again and
-            // updated through the setters.
-            this.Visibility = Visibility.Hidden;
+            // The window is collapsed rather than closed, so the same instance can be shown again
+            // (Connect shows it when it is Collapsed) and updated through the setters.
+            this.Visibility = Visibility.Collapsed;
         }
     }
 }

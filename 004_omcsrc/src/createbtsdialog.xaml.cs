@@ -5,11 +5,9 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using nms_utility_lib.TreeControlHelpers;
 using nms_database_lib;
-using nms_database_lib.Common;
 using nms_utility_lib;
-using nms_communicate_lib.Common;
+using nms_comm_lib;
 
 namespace omc.src
 {

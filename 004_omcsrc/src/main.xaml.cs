@@ -175,7 +175,7 @@ namespace omc.src
         /// </summary>
         private void OnSoundThreadComponentRoutine()
         {
-            SoundPathfileCollection tag;
+            SoundPathfileCollection tag = null;
             bool LockTaken;
 
             do
@@ -240,7 +240,7 @@ namespace omc.src
             CommuEventArgs args;
             String strValue;
             bool LockTaken;
-            SendQueueCollection tag;
+            SendQueueCollection tag = null;
 
             do
             {
