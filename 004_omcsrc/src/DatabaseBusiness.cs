@@ -223,14 +223,14 @@ namespace omc.src
                     Tree partenTree = Database.GetTreeByID((int)eTreeType.ARE, parent.ID);
                     if(partenTree == null)
                     {
-                        Database.DeleteArea(area);
+                        Database.DeleteArea(newArea);
                         return false;
                     }
                     Tree newTree = new Tree((int)eTreeType.ARE, newArea.ID, partenTree.ID, 0, newArea.AreaName);
                     result = Database.InsertTreeElement(newTree);
                     if (!result)
                     {
-                        Database.DeleteArea(area);
+                        Database.DeleteArea(newArea);
                     }
                 }
             }
@@ -290,15 +290,13 @@ namespace omc.src
             if (currentSelectedTree == null)
                 return false;
 
-            // A base station is deleted only when its tree node has no children; in both branches
-            // its tree node is removed.
+            // A base station and its tree node are deleted only when the node has no children.
             if (!(Database.CheckHasChildrenByPID(currentSelectedTree.ID)))
             {
                 Database.DeleteBaseStat(bts);
                 Database.DeleteTreeByID((int)eTreeType.BTS, bts.ID);
                 return true;
             }
-            Database.DeleteTreeByID((int)eTreeType.BTS, bts.ID);
             return false;
         }
 
@@ -334,15 +332,13 @@ namespace omc.src
             if (currentSelectedTree == null)
                 return false;
 
-            // Same rule as base stations: the area row goes only when childless, but its tree node
-            // is removed either way.
+            // Same rule as base stations: the area row and its tree node go only when childless.
             if (!(Database.CheckHasChildrenByPID(currentSelectedTree.ID)))
             {
                 Database.DeleteArea(area);
                 Database.DeleteTreeByID((int)eTreeType.ARE, area.ID);
                 return true;
             }
-            Database.DeleteTreeByID((int)eTreeType.ARE, area.ID);
             return false;
         }
 

@@ -1194,13 +1194,17 @@ namespace omc.src
         }
 
         /// <summary>
-        /// Serial links (Kzg and Modem) match by port name. The first TCP or UDP element is
-        /// returned regardless of name. An unrecognised element type ends the search with null.
+        /// Only elements of the given type match. Serial links (Kzg, Modem and CSD) match by port
+        /// name. The first TCP or UDP element is returned regardless of name. An unrecognised
+        /// element type ends the search with null.
         /// </summary>
         private XmlElemetEx GetXmlElementEx(XmlType type, string strName)
         {
             foreach (XmlElemetEx element in this.modeXmlElementCollection)
             {
+                if (element.Type != type)
+                    continue;
+
                 switch (element.Type)
                 {
                     case XmlType.KzgElement:
@@ -1218,6 +1222,8 @@ namespace omc.src
                         return element;
 
                     case XmlType.CsdElement:
+                        if (strName == element.CommName)
+                            return element;
                         break;
 
                     default:
@@ -1401,6 +1407,8 @@ namespace omc.src
             DataGridBusiness dgBusiness = new DataGridBusiness();
 
             this.mCurrentSite.Copy(site);
+            this.RepeaterParaDataGridTab.SubId = this.mCurrentSite.SubId;
+            this.RepeaterParaDataGridTab.SiteId = this.mCurrentSite.SiteId;
             this.RepeaterParaDataGridTab.TableName = this.mCurrentSite.TableName;
             this.RepeaterParaDataGridTab.RepeaterName = this.mCurrentSite.SiteName;
             this.RepeaterParaDataGridTab.CommunicateMode = (CommunicateMode)this.mCurrentSite.CommMode;
@@ -1787,7 +1795,9 @@ namespace omc.src
                                 return;
                             }
 
-                            siteDialog = new CreateSiteDialog(this.mCurrentArea, this.mCurrentTree);
+                            // mCurrentArea follows only area selections, so the new site takes the
+                            // area of the site it is created under.
+                            siteDialog = new CreateSiteDialog(Database.GetAreaByID(site.AreaID) ?? this.mCurrentArea, this.mCurrentTree);
                             siteDialog.CreateSiteHandler += new EventHandler((ss, ee) =>
                             {
                                 this.siteTreeView.TreeViewRefreshComponent();
@@ -1803,7 +1813,7 @@ namespace omc.src
                                 return;
                             }
 
-                            siteDialog = new CreateSiteDialog(this.mCurrentArea, this.mCurrentTree);
+                            siteDialog = new CreateSiteDialog(Database.GetAreaByID(baseStat.AreaID) ?? this.mCurrentArea, this.mCurrentTree);
                             siteDialog.CreateSiteHandler += new EventHandler((ss, ee) =>
                             {
                                 this.siteTreeView.TreeViewRefreshComponent();
