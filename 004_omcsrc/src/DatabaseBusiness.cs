@@ -3,7 +3,7 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 
 using nms_database_lib;
-using SelmelinLib.Selmelin;
+using CmccLib.Cmcc;
 
 namespace omc.src
 {

@@ -8,7 +8,7 @@ using nms_database_lib;
 using nms_usercontrol_libs;
 using nms_comm_lib;
 using nms_excel_lib;
-using nms_selmelin_lib;
+using CmccLib.Cmcc;
 using nms_utility_lib;
 using System.Windows.Input;
 using System.Windows.Threading;
