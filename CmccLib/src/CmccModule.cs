@@ -18,7 +18,7 @@ namespace CmccLib.Cmcc
         const byte ApA = 0x01, ApB = 0x02, ApC = 0x03;
         const byte VpA = 0x01;
         const byte McpA = 0x01;
-        const int HeaderLength = 14;
+        const int HeaderLength = 13;
 
         public static byte[] Packet(APLayer ap, NPLayer np, MapLayer map)
         {
@@ -110,7 +110,7 @@ namespace CmccLib.Cmcc
                 case ApC: socketType = CmccSocketType.Tcp; break;
                 default: return CmccUnpacketResult.ProtocolError;
             }
-            if (body[1] != VpA || body[11] != McpA)
+            if (body[1] != VpA || body[10] != McpA)
                 return CmccUnpacketResult.ProtocolError;
 
             List<MonitorObject> objects = new List<MonitorObject>();
@@ -136,8 +136,8 @@ namespace CmccLib.Cmcc
             np.subId = body[6];
             np.packetId = (ushort)(body[7] | (body[8] << 8));
             np.npFlag = body[9];
-            map.commandId = body[12];
-            map.ackFlag = body[13];
+            map.commandId = body[11];
+            map.ackFlag = body[12];
             map.objects = objects.ToArray();
             return CmccUnpacketResult.Success;
         }
