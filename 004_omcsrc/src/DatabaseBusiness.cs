@@ -363,10 +363,12 @@ namespace omc.src
             site.SiteIndex = newSiteIndex;
 
             UInt32 newSiteID = 0;
-            // New SiteId is the area ID padded to 2 digits plus the index padded to 6, e.g. area 3
-            // and index 12 give "03000012" = 3000012. If this text does not parse as UInt32 the
-            // copy keeps the original SiteId.
-            string newIDStr = String.Format("{0:D2}{1:D6}",site.AreaID,newSiteIndex);
+            // New SiteId is the area code padded to 2 digits plus the index padded to 6, as the
+            // create-site dialog numbers a site, e.g. area code 3 and index 12 give "03000012" =
+            // 3000012. site.AreaID is the area's row ID, so the code is read from the area. If
+            // this text does not parse as UInt32 the copy keeps the original SiteId.
+            Area area = Database.GetAreaByID(site.AreaID);
+            string newIDStr = String.Format("{0:D2}{1:D6}",(area != null) ? area.AreaID : site.AreaID,newSiteIndex);
             if (UInt32.TryParse(newIDStr, out newSiteID))
             {
                 site.SiteId = newSiteID;
