@@ -28,7 +28,24 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// 未知
         /// </summary>
-        Unknow = 5
+        Unknow = 5,
+        /// <summary>
+        /// Names of another version, used by the program: Set is a set (Setting) and Alter a query
+        /// (Query), so the commands that the grid raises are the ones the program sends.
+        /// </summary>
+        Set = Setting,
+        Alter = Query,
+        Get = 6,
+        Notify = 7,
+        DataGridRequest = 8
+    }
+
+    /// <summary>
+    /// Tags of the debug tools' requests, sent as the element's moid.
+    /// </summary>
+    public enum DataGridTag : ushort
+    {
+        NMSLIB_GET_SYSCONFIG_RESPONSE = 1
     }
 
     /// <summary>

@@ -41,6 +41,16 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// 接收
         /// </summary>
-        Receive = 8
+        Receive = 8,
+        /// <summary>
+        /// Short names of another version, used by the program: the same values as above.
+        /// </summary>
+        INF = Information,
+        WAR = Warning,
+        ERR = Error,
+        SND = Send,
+        RCV = Receive,
+        Valid = 9,
+        Alarm = 10
     }
 }

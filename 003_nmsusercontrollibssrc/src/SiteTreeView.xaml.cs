@@ -13,7 +13,6 @@ namespace nms_usercontrol_libs.src
 	/// Interaction logic for SiteTreeView.xaml
 	/// </summary>
     
-    public delegate void TreeViewRequestProcessHandler(object sender, TreeViewEventArgs e);
     public partial class SiteTreeView : System.Windows.Controls.UserControl
     {
         #region Event And Delegate Defined

@@ -5,10 +5,6 @@ using System.ComponentModel;
 
 namespace nms_usercontrol_libs.src
 {
-    public delegate void PageChangingRouteEventHandler(object sender, DataPageEventArgs e); 
-
-    public delegate void PageChangedRouteEventHandler(object sender, DataPagedEventArgs e);
-    
     /// <summary>
     /// DataGridPager.xaml에 대한 상호 작용 논리
     /// </summary>

@@ -1,7 +1,6 @@
 using nms_comm_lib;
 using nms_database_lib;
 using nms_datatype_lib;
-using Microsoft.Windows.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,7 +99,7 @@ namespace nms_usercontrol_libs.src
 
             // This marks the rows highlighted in the grid. Rows that are already marked stay
             // marked; nothing is cleared.
-            Microsoft.Windows.Controls.DataGrid currentDataGrid = GetCurrentDataGridView();
+            System.Windows.Controls.DataGrid currentDataGrid = GetCurrentDataGridView();
             foreach (DataGridItem item in currentDataGrid.SelectedItems)
             {
                 item.IsSelected = true; 
@@ -856,9 +855,9 @@ namespace nms_usercontrol_libs.src
         /// Unlike the collection lookup, any index outside 0–5 falls to the misc status grid, so
         /// this never returns null for a bad index.
         /// </summary>
-        private Microsoft.Windows.Controls.DataGrid GetCurrentDataGridView()
+        private System.Windows.Controls.DataGrid GetCurrentDataGridView()
         {
-            Microsoft.Windows.Controls.DataGrid currentDataGrid = null;
+            System.Windows.Controls.DataGrid currentDataGrid = null;
             try
             {
                 switch (MainRigthTabControl.SelectedIndex)

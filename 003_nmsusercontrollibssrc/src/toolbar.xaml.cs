@@ -6,16 +6,6 @@ using System.Windows.Media.Imaging;
 namespace nms_usercontrol_libs.src
 {
     /// <summary>
-    /// Handlers return a Boolean that the toolbar acts on; with several subscribers only the last
-    /// one's return value is seen.
-    /// </summary>
-    public delegate Boolean RetButtonClickEventHandler(object sender, EventArgs e);
-
-    public delegate void ButtonClickEventHandler(object sender, EventArgs e);
-
-    public delegate void UserLoginClickEventHandler(object sender, UserEventArgs e);
-
-    /// <summary>
     /// ToolBar.xaml에 대한 상호 작용 논리
     /// </summary>
     public partial class ToolBar : UserControl

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using nmsUserControlLibs.src.common;
+using nms_usercontrol_libs.src;
 
 namespace omc.src
 {
