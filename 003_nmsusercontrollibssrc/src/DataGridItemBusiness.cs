@@ -516,7 +516,7 @@ namespace nms_usercontrol_libs.src
                                 strNewValue = floatValue.ToString();
                                 break;
                             case 4:
-                                floatValue = (float)BitConverter.ToUInt16(data, 0);
+                                floatValue = (float)BitConverter.ToUInt32(data, 0);
                                 floatValue = floatValue / 10;
                                 strNewValue = floatValue.ToString();
                                 break;
