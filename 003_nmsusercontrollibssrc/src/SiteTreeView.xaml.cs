@@ -614,8 +614,7 @@ namespace nms_usercontrol_libs.src
             }
         }
         /// <summary>
-        /// No menu item in the XAML is wired to this handler, so the copy event is never raised
-        /// from this control.
+        /// The context menu's Copy item raises the copy event for the selected node.
         /// </summary>
         private void menuCopy_ClickHandler(object sender, System.Windows.RoutedEventArgs e)
         {
