@@ -21,6 +21,10 @@ namespace nms_database_lib {
         Type,
         AreaType,
         BtsType,
-        SiteType
+        SiteType,
+        // Names the callers use; Folder is the tree's root, handled as the area with NodeID 0.
+        None = Type, Area = AreaType, BST = BtsType, Site = SiteType, Folder = AreaType
     }; // 树节点类型
+
+    public enum eTreeType { ARE = 1, BTS, SITE };
 }
