@@ -50,5 +50,92 @@ namespace omc.Tests
         }
         #endregion
 
+        #region search clauses (database.md §1.14), built as the dialogs build them
+        [Fact]
+        public void AlarmHistorySearchFindsTheKeyword()
+        {
+            Database.InsertAlarm(new Alarm("7", "1", "s", "Door " + Hit + "il", "Major", "north", "", "t"));
+            Database.InsertAlarm(new Alarm("7", "1", "s", "Door closed", "Major", "north", "", "t"));
+            List<Alarm> found = Database.GetSearchByWhere(string.Format("SiteId like '%{0}%' or SubId like '%{1}%' or AlarmName like '%{2}%' or AlarmArea like '%{3}%' or AlarmTime like '%{4}%'", E, E, E, E, E));
+            Assert.Equal(new[] { "Door " + Hit + "il" }, found.Select(a => a.AlarmName));
+        }
+
+        [Fact]
+        public void OperationLogSearchFindsTheKeyword()
+        {
+            Database.InsertOpsLog(new OpsLog("INF", "admin", "t", "set by " + Hit + "il", ""));
+            Database.InsertOpsLog(new OpsLog("INF", "admin", "t", "set by Smith", ""));
+            List<OpsLog> found = Database.GetSearchByKeywords(string.Format("OprType like '%{0}%' or OprUser like '%{1}%' or OprTime like '%{2}%'" +
+                " or OprArea like '%{3}%' or OprDetail like '%{4}%'", E, E, E, E, E));
+            Assert.Equal(new[] { "set by " + Hit + "il" }, found.Select(l => l.OprDetail));
+        }
+
+        [Fact]
+        public void ParameterHistorySearchFindsTheKeyword()
+        {
+            Database.InsertParameter(new Parameter("7", "1", "rpt", "Gain " + Hit, "3", "t"));
+            Database.InsertParameter(new Parameter("7", "1", "rpt", "Gain", "3", "t"));
+            List<Parameter> found = Database.GetSearchByKeywords(1, string.Format(
+                "RptName like '%{0}%' or ParaName like '%{1}%' or ParaValue like '%{2}%' or QueryTime like '%{3}%' or SiteId like '%{4}%'", E, E, E, E, E));
+            Assert.Equal(new[] { "Gain " + Hit }, found.Select(p => p.ParaName));
+        }
+
+        [Fact]
+        public void MoidSearchFindsTheKeyword()
+        {
+            Assert.True(Database.InsertMoid(new Moid(0, 0, 1, false, 0x0F01, "", "", "Gain " + Hit, null, "", null)));
+            Assert.True(Database.InsertMoid(new Moid(0, 0, 1, false, 0x0F02, "", "", "Gain", null, "", null)));
+            List<Moid> found = Database.GetMoidByWhere(string.Format("Moid like '%{0}%' or Enname like '%{1}%' or Cnname like '%{2}%'", E, E, E));
+            Assert.Equal(new ushort[] { 0x0F01 }, found.Select(m => m.Oid));
+            Assert.Equal("", found[0].Cnname);
+        }
+
+        [Fact]
+        public void MoidListByMinBaseGivesOneCategoryAndUpdateKeepsValue()
+        {
+            foreach (ushort oid in new ushort[] { 0x01FF, 0x0200, 0x02FF, 0x0300 })
+            {
+                Assert.True(Database.InsertMoid(new Moid(0, 0, 1, false, oid, "", "", "m", "", "v", "")));
+            }
+            List<Moid> category = Database.GetMoidListByMinBase(0x0200);
+            Assert.Equal(new ushort[] { 0x0200, 0x02FF }, category.Select(m => m.Oid));
+
+            // The edit dialog always passes Value "" (ProtocolParametersElement.ToMoid).
+            Moid m0 = category[0];
+            Assert.True(Database.UpdateMoid(new Moid(m0.ID, 2, 4, true, m0.Oid, "dB", "", "Gain", "", "", "")));
+            Moid edited = Database.GetMoidByMoid(0x0200);
+            Assert.Equal(new object[] { 2, 4, true, "Gain", "v" }, new object[] { edited.Level, edited.Length, edited.Readonly, edited.Enname, edited.Value });
+        }
+
+        [Fact]
+        public void GroupSearchFindsTheKeyword()
+        {
+            Database.InsertGroup(new Group(0, "Team " + Hit, ""));
+            Database.InsertGroup(new Group(0, "Team B", ""));
+            List<Group> found = Database.GetGroupByWhere(string.Format("GroupName like '%{0}%'", E));
+            Assert.Equal(new[] { "Team " + Hit }, found.Select(g => g.GroupName));
+        }
+
+        [Fact]
+        public void UserSearchFindsTheKeyword()
+        {
+            Database.InsertUser(new User(0, 1, "u1", "", "", Hit + "il@x", "", "", "User"));
+            Database.InsertUser(new User(0, 1, "u2", "", "", "smith@x", "", "", "User"));
+            List<User> found = Database.GetSearchUserByKeywords(string.Format(
+                "UserName like '%{0}%' or Sex like '%{1}%' or Email like '%{2}%' or Telphone like '%{3}%'", E, E, E, E));
+            Assert.Equal(new[] { "u1" }, found.Select(u => u.UserName));
+        }
+
+        [Fact]
+        public void FactorySearchFindsTheKeyword()
+        {
+            Database.InsertFactory(new Factory(1, "F1", "", "", Hit + "il", "", "", "", ""));
+            Database.InsertFactory(new Factory(2, "F2", "", "", "Smith", "", "", "", ""));
+            List<Factory> found = Database.GetSearchFactoryByKeywords(string.Format("FactName like '%{0}%' or FactAddr like '%{1}%'" +
+                "or LinkTel like '%{2}%'or Linkman like '%{3}%'or Email like '%{4}%'", E, E, E, E, E));
+            Assert.Equal(new[] { "F1" }, found.Select(f => f.FactName));
+        }
+        #endregion
+
     }
 }
