@@ -137,5 +137,46 @@ namespace omc.Tests
         }
         #endregion
 
+        #region users, groups and factories by ID
+        [Fact]
+        public void UserIsInsertedUpdatedAndDeletedById()
+        {
+            Assert.True(Database.InsertUser(new User(0, 1, "crud", Utility.Encrypt("a"), "M", null, "1", "d", "User")));
+            User user = Database.GetUserAll().Single(u => u.UserName == "crud");
+            Assert.Equal("", user.Email);
+            Assert.True(Database.UpdateUser(new User(user.ID, 1, "crud2", Utility.Encrypt("b"), "M", "e", "1", "d", "Admin")));
+            User updated = Database.GetUserAll().Single(u => u.ID == user.ID);
+            Assert.Equal(new[] { "crud2", Utility.Encrypt("b"), "Admin" }, new[] { updated.UserName, updated.Password, updated.AuthUser });
+            // The user window deletes a user rebuilt from its grid row, without the password.
+            Assert.True(Database.DeleteUser(new User(user.ID, 1, "crud2", "", "M", "e", "1", "d", "Admin")));
+            Assert.DoesNotContain(Database.GetUserAll(), u => u.ID == user.ID);
+        }
+
+        [Fact]
+        public void GroupIsInsertedUpdatedAndDeletedById()
+        {
+            Assert.True(Database.InsertGroup(new Group(0, "Ops", "d")));
+            Group group = Database.GetGroupAll().Single(g => g.GroupName == "Ops");
+            Assert.True(Database.UpdateGroup(new Group(group.ID, "Ops2", "d")));
+            Assert.Equal("Ops2", Database.GetGroupByID(group.ID).GroupName);
+            Assert.True(Database.DeleteGroup(new Group(group.ID, "", "")));
+            Assert.Null(Database.GetGroupByID(group.ID));
+        }
+
+        [Fact]
+        public void FactoryIsInsertedUpdatedAndDeletedById()
+        {
+            Assert.True(Database.InsertFactory(new Factory(5, "Acme", "A", "addr", "Li", "1", "e", "d", null)));
+            Factory f = Database.GetFactoryAll().Single(x => x.FactName == "Acme");
+            Assert.Equal(new[] { "A", "addr", "Li", "1", "e", "d", "" }, new[] { f.FactFlag, f.FactAddr, f.LinkMan, f.LinkTel, f.Email, f.CreateTime, f.Note });
+            Assert.True(Database.UpdateFactory(new Factory(f.ID, 6, "Acme2", "A", "addr", "Li", "1", "e", "d", "n")));
+            Factory g = Database.GetFactoryAll().Single(x => x.ID == f.ID);
+            Assert.Equal(6, g.FactID);
+            Assert.Equal("n", g.Note);
+            Assert.True(Database.DeleteFactory(g));
+            Assert.DoesNotContain(Database.GetFactoryAll(), x => x.ID == f.ID);
+        }
+        #endregion
+
     }
 }
