@@ -178,5 +178,49 @@ namespace omc.Tests
         }
         #endregion
 
+        #region operation log and alarm history
+        [Fact]
+        public void InsertOpsLogDoesNotThrow()
+        {
+            // Main logs with the area of a new Area(), whose name is null.
+            Assert.True(Database.InsertOpsLog(new OpsLog("INF", "admin", "t", "null area", null)));
+            Assert.Equal("", Database.GetOpsLogAll().Last(l => l.OprDetail == "null area").OprArea);
+
+            string saved = Database.ConnectionString;
+            try
+            {
+                Database.ConnectionString = "Server=127.0.0.1;Port=1;User ID=x;Connection Timeout=2";
+                Assert.False(Database.InsertOpsLog(new OpsLog("ERR", "admin", "t", "no server", "")));
+            }
+            finally
+            {
+                Database.ConnectionString = saved;
+            }
+        }
+
+        [Fact]
+        public void DeleteAlarmDeletesByIdAlone()
+        {
+            Database.InsertAlarm(new Alarm("8", "2", "s", "a1", "Minor", "", "", "t"));
+            Database.InsertAlarm(new Alarm("8", "2", "s", "a2", "Minor", "", "", "t"));
+            List<Alarm> both = Database.GetAlarmAll().Where(a => a.SiteId == "8").ToList();
+            // The history window passes the level as "" and the other fields from the grid.
+            Assert.True(Database.DeleteAlarm(new Alarm(both[0].ID, "x", "x", "x", "x", "", "x", "x", "x")));
+            Assert.Equal(new[] { "a2" }, Database.GetAlarmAll().Where(a => a.SiteId == "8").Select(a => a.AlarmName));
+        }
+
+        [Fact]
+        public void AlarmDataTableHoldsTheRowsInColumnOrder()
+        {
+            Database.DeleteAllAlarm();
+            Assert.True(Database.InsertAlarm(new Alarm("9", "1", "North", "Door", "Major", "area", "detail", "time")));
+            DataTable table = Database.GetAlarmAllDataTable();
+            Assert.Equal(new[] { "ID", "SiteID", "SubID", "SiteName", "AlarmName", "AlarmLevel", "AlarmArea", "AlarmDetail", "AlarmTime" },
+                table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Alarm stored = Database.GetAlarmAll().Single();
+            Assert.Equal(new object[] { stored.ID, "9", "1", "North", "Door", "Major", "area", "detail", "time" },
+                table.Rows.Cast<DataRow>().Single().ItemArray.Select(v => v is string ? v : (object)System.Convert.ToInt32(v)));
+        }
+        #endregion
     }
 }
