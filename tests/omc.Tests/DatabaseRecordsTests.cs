@@ -210,8 +210,11 @@ namespace omc.Tests
         }
 
         [Fact]
-        public void AlarmDataTableHoldsTheRowsInColumnOrder()
+        public void DataTablesHoldTheRowsInColumnOrder()
         {
+            // nms_datatype_lib reads the enum definitions by EnumExColumn position.
+            Assert.Equal(new[] { "ID", "sName", "sKey", "sValue" }, Database.GetEnumExAll().Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+
             Database.DeleteAllAlarm();
             Assert.True(Database.InsertAlarm(new Alarm("9", "1", "North", "Door", "Major", "area", "detail", "time")));
             DataTable table = Database.GetAlarmAllDataTable();
