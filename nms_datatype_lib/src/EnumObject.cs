@@ -31,10 +31,6 @@ namespace nms_datatype_lib
         public EnumObjectList()
         {
             DataTable table = nms_database_lib.Database.GetEnumExAll();
-            if (table == null)
-            {
-                return;
-            }
             // Columns in EnumExColumn order: ID, sName, sKey, sValue.
             foreach (DataRow row in table.Rows)
             {
