@@ -232,3 +232,12 @@ INSERT IGNORE INTO `Moid` (`Moid`, `Enname`, `Cnname`, `Readonly`, `Type`, `Alar
   (0x0003, 'Device Type', '设备类型', 1, 'UINT', 0, 1, '', '', ''),
   (0x0009, 'Moid List', '监控对象列表', 1, 'OCTSTR8B', 0, 0, '', '', ''),
   (0x0141, 'Report Type', '上报类型', 1, 'UINT', 0, 1, '', '', '');
+
+-- The two-state enums that MultiCellComponent shows as a switch (texts it writes; 0 is the off state).
+INSERT INTO `EnumEx` (`sName`, `sKey`, `sValue`)
+SELECT * FROM (SELECT 'YesNo', 0, 'No' UNION ALL SELECT 'YesNo', 1, 'Yes'
+  UNION ALL SELECT 'EnableDisable', 0, 'Disable' UNION ALL SELECT 'EnableDisable', 1, 'Enable'
+  UNION ALL SELECT 'AlarmNormal', 0, 'Normal' UNION ALL SELECT 'AlarmNormal', 1, 'Alarm'
+  UNION ALL SELECT 'OnOff', 0, 'Off' UNION ALL SELECT 'OnOff', 1, 'On'
+  UNION ALL SELECT 'OpenClose', 0, 'Close' UNION ALL SELECT 'OpenClose', 1, 'Open') AS seed
+WHERE NOT EXISTS (SELECT 1 FROM `EnumEx`);
