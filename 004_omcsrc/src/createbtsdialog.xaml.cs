@@ -9,7 +9,7 @@ using nms_utility_lib.TreeControlHelpers;
 using nms_database_lib;
 using nms_database_lib.Common;
 using nms_utility_lib;
-using nms_communicate_lib.Common;
+using nms_comm_lib;
 
 namespace omc.src
 {
