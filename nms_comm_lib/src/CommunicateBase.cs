@@ -497,6 +497,9 @@ namespace nms_comm_lib
                     this.RaiseCsdStep(link, CsdEnumStep.InitializeRetry);
                 initialized = link.Command("AT\r", CsdCommandTimeout, "OK") != null
                     && link.Command("ATE0\r", CsdCommandTimeout, "OK") != null;
+                // Released while initialising (the dial was cancelled): no more steps.
+                if (!link.IsOpen)
+                    return;
             }
             if (!initialized)
             {
@@ -508,6 +511,8 @@ namespace nms_comm_lib
             this.RaiseCsdStep(link, CsdEnumStep.Dailing);
             string result = link.Command(String.Format("ATD{0}\r", telephone), CsdDailTimeout,
                 "CONNECT", "NO CARRIER", "BUSY", "NO ANSWER", "NO DIALTONE", "ERROR");
+            if (!link.IsOpen)
+                return;
             if (result != null && result.StartsWith("CONNECT"))
             {
                 link.Connected = true;
@@ -567,9 +572,25 @@ namespace nms_comm_lib
             return link.Write(data);
         }
 
+        // A call that is up is ended by command: guard time, "+++" (back to command mode), ATH.
+        // A dial still running is aborted by any character.
+        private static bool HangupCsd(SerialLink link)
+        {
+            if (!link.Connected)
+            {
+                link.Write(new byte[] { (byte)'\r' });
+                return false;
+            }
+            link.Connected = false;
+            Thread.Sleep(CsdGuardTime);
+            link.Command("+++", CsdGuardTime + CsdCommandTimeout, "OK", "NO CARRIER");
+            link.Command("ATH\r", CsdCommandTimeout, "OK", "NO CARRIER");
+            return true;
+        }
+
         /// <summary>
-        /// Hangs up the CSD call of a site (guard time, "+++", ATH), raises Hangup and releases the
-        /// port. False if the site has no CSD port open.
+        /// Hangs up the CSD call of a site, raises Hangup and releases the port. False if the site
+        /// has no CSD port open.
         /// </summary>
         public bool DisponseCSDServer(uint siteId, byte subId)
         {
@@ -577,28 +598,23 @@ namespace nms_comm_lib
             if (link == null)
                 return false;
 
-            if (link.Connected)
-            {
-                link.Connected = false;
-                Thread.Sleep(CsdGuardTime);
-                link.Command("+++", CsdGuardTime + CsdCommandTimeout, "OK", "NO CARRIER");
-                link.Command("ATH\r", CsdCommandTimeout, "OK", "NO CARRIER");
+            if (HangupCsd(link))
                 this.RaiseCsdStep(link, CsdEnumStep.Hangup);
-            }
             link.Close();
             return true;
         }
 
         /// <summary>
-        /// Releases the CSD port of a site without hanging up by command (after NO CARRIER, or to
-        /// cancel a dial); closing the port drops DTR. False if the site has no CSD port open.
+        /// Releases the CSD port of a site (after NO CARRIER, or to cancel a dial), ending a call
+        /// or a dial that is still on, without a step event. False if the site has no CSD port
+        /// open.
         /// </summary>
         public bool DisponseCsdServer(uint siteId, byte subId)
         {
             SerialLink link = this.GetCsdLink(siteId, subId, true);
             if (link == null)
                 return false;
-            link.Connected = false;
+            HangupCsd(link);
             link.Close();
             return true;
         }

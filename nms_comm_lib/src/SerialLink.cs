@@ -38,8 +38,6 @@ namespace nms_comm_lib
             this.CommName = commName;
             this._port = new SerialPort(commName, baudrate, Parity.None, 8, StopBits.One);
             this._port.Handshake = Handshake.None;
-            this._port.DtrEnable = true;
-            this._port.RtsEnable = true;
             this._port.ReadTimeout = 200;
             this._splitter = new FrameSplitter(
                 (frame) => { if (this.FrameReceived != null) this.FrameReceived(this, frame); },
@@ -140,6 +138,8 @@ namespace nms_comm_lib
             {
                 string line;
                 while (this._replies.TryTake(out line)) { }
+                if (!this._running)
+                    return null;
 
                 this._waiting = true;
                 try
@@ -151,7 +151,7 @@ namespace nms_comm_lib
                     while (true)
                     {
                         int left = (int)(end - DateTime.Now).TotalMilliseconds;
-                        if (left <= 0 || !this._replies.TryTake(out line, left))
+                        if (left <= 0 || !this._replies.TryTake(out line, left) || line == null)
                             return null;
                         foreach (string final in finals)
                         {
@@ -172,13 +172,19 @@ namespace nms_comm_lib
             return this.Command(Encoding.ASCII.GetBytes(command), timeout, finals);
         }
 
+        internal bool IsOpen
+        {
+            get { return this._running; }
+        }
+
         /// <summary>
-        /// Stops the reader and closes the port (which drops DTR). It does not wait for the reader,
-        /// so it may be called from an event handler on that link.
+        /// Stops the reader, ends a waiting command and closes the port. It does not wait for the
+        /// reader, so it may be called from an event handler on that link.
         /// </summary>
         internal void Close()
         {
             this._running = false;
+            this._replies.Add(null);
             try
             {
                 this._port.Close();

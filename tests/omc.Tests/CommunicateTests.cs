@@ -163,7 +163,7 @@ namespace omc.Tests
         }
 
         [Fact]
-        public void Udp_AlarmReportIsAcknowledgedOnTheSameChannel()
+        public async Task Udp_AlarmReportIsAcknowledgedOnTheSameChannel()
         {
             int port = FreePort();
             Assert.True(this.comm.CreateUDPServer(port));
@@ -172,12 +172,12 @@ namespace omc.Tests
 
             Task<bool> alarm = Task.Run(() => r.SendAlarm(0x0301, new byte[] { 0x01 }, Wait));
             this.AcknowledgeNextReport();
-            Assert.True(alarm.Result);
+            Assert.True(await alarm);
             Assert.Equal(new byte[] { 0x01 }, r.GetValue(0x0301));
         }
 
         [Fact]
-        public void Tcp_LoginBindsTheConnection_QueryBySiteAndAlarmAck()
+        public async Task Tcp_LoginBindsTheConnection_QueryBySiteAndAlarmAck()
         {
             int port = FreePort();
             Assert.True(this.comm.CreateTCPServer(port));
@@ -207,7 +207,7 @@ namespace omc.Tests
 
             Task<bool> alarm = Task.Run(() => r.SendAlarm(0x0301, new byte[] { 0x02 }, Wait));
             this.AcknowledgeNextReport();
-            Assert.True(alarm.Result);
+            Assert.True(await alarm);
         }
 
         [Fact]
