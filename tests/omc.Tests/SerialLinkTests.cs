@@ -29,7 +29,7 @@ namespace omc.Tests
         readonly CommunicateBase comm = new CommunicateBase();
         readonly BlockingCollection<CommuEventArgs> received = new BlockingCollection<CommuEventArgs>();
         readonly BlockingCollection<CsdEnumStep> steps = new BlockingCollection<CsdEnumStep>();
-        readonly List<string> atResults = new List<string>();
+        readonly BlockingCollection<string> atResults = new BlockingCollection<string>();
         readonly Repeater repeater = new Repeater(Site, Sub, 3, new[]
         {
             new KeyValuePair<ushort, byte[]>(0x0101, new byte[] { 0x34, 0x12 }),
@@ -49,7 +49,7 @@ namespace omc.Tests
 
             this.comm.CommunDataReceiveComplated += (s, e) => this.received.Add(e);
             this.comm.CommunCsdOpsReceiveComplated += (s, e) => this.steps.Add(e.Step);
-            this.comm.CommunSmsAtInitResultHandler += (text) => { lock (this.atResults) this.atResults.Add(text); };
+            this.comm.CommunSmsAtInitResultHandler += (text) => this.atResults.Add(text);
         }
 
         public void Dispose()
@@ -111,8 +111,11 @@ namespace omc.Tests
         {
             this.StartModem(false);
             Assert.True(this.comm.CreateModemServer(this.omcPort, 9600, 3));
-            lock (this.atResults)
-                Assert.Contains(this.atResults, (text) => text == "AT+CMGF=1 OK");
+            string result;
+            do
+                Assert.True(this.atResults.TryTake(out result, Wait));
+            while (!result.StartsWith("AT+CMGF"));
+            Assert.Equal("AT+CMGF=1 OK", result);
 
             byte[] query = Query(CmccSocketType.Sms, 12);
             Assert.StartsWith("!", Encoding.ASCII.GetString(query));
