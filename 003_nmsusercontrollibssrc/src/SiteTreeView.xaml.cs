@@ -13,7 +13,6 @@ namespace nms_usercontrol_libs.src
 	/// Interaction logic for SiteTreeView.xaml
 	/// </summary>
     
-    public delegate void TreeViewRequestProcessHandler(object sender, TreeViewEventArgs e);
     public partial class SiteTreeView : System.Windows.Controls.UserControl
     {
         #region Event And Delegate Defined
@@ -615,8 +614,7 @@ namespace nms_usercontrol_libs.src
             }
         }
         /// <summary>
-        /// No menu item in the XAML is wired to this handler, so the copy event is never raised
-        /// from this control.
+        /// The context menu's Copy item raises the copy event for the selected node.
         /// </summary>
         private void menuCopy_ClickHandler(object sender, System.Windows.RoutedEventArgs e)
         {
