@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 using CmccLib.Cmcc;
 using nms_database_lib;
 using nms_usercontrol_libs.src;
 using omc.src;
-
-[assembly: InternalsVisibleTo("omc.Tests")]
 
 namespace omc
 {
