@@ -297,8 +297,10 @@ namespace nms_usercontrol_libs.src
             }
             else
             {
-                // Ceiling division: 45 items at 20 per page give 3 pages, and 40 give 2.
-                this.PageCount = TotalCount % PageSize > 0 ? (TotalCount / PageSize) + 1 : TotalCount / PageSize;
+                // Pages are ID ranges counted from MinPageId, so they cover the span of IDs up to
+                // MaxPageId, gaps included. Ceiling division: a span of 45 at 20 per page gives 3 pages.
+                int span = Math.Max(TotalCount, MaxPageId - MinPageId + 1);
+                this.PageCount = span % PageSize > 0 ? (span / PageSize) + 1 : span / PageSize;
             }
 
             // Each PageIndex assignment runs its callback, which re-notifies the navigation button

@@ -22,31 +22,34 @@ namespace omc.Tests
 
         #region paging
         [Fact]
-        public void PagesFollowThePagerIdBoundsOverAGap()
+        public void EveryRowIsOnAPageAfterADeleteInTheMiddle()
         {
             Database.DeleteOpsLogAll();
             Assert.Equal(new[] { 0, 0, 0 }, new[] { Database.GetOpsLogMinId(), Database.GetOpsLogMaxId(), Database.GetOpsLogTotalCount() });
 
-            for (int i = 0; i < 25; i++)
+            for (int i = 0; i < 46; i++)
             {
                 Assert.True(Database.InsertOpsLog(new OpsLog("INF", "admin", "t", "line " + i, "")));
             }
+            // Delete page 2 as the dialog does: every row it lists.
             List<int> ids = Database.GetOpsLogAll().Select(l => l.ID).ToList();
-            int gap = ids[3];
-            Assert.True(Database.DeleteOpsLog(new OpsLog(gap, "", "", "", "", "")));
-            ids.Remove(gap);
+            foreach (OpsLog log in Database.GetOpsLogPage(ids[0] + 20, ids[0] + 40))
+            {
+                Assert.True(Database.DeleteOpsLog(log));
+            }
+            List<int> left = Database.GetOpsLogAll().Select(l => l.ID).ToList();
+            Assert.Equal(26, Database.GetOpsLogTotalCount());
 
-            int min = Database.GetOpsLogMinId();
-            Assert.Equal(ids[0], min);
-            Assert.Equal(ids.Last(), Database.GetOpsLogMaxId());
-            Assert.Equal(24, Database.GetOpsLogTotalCount());
-
-            // The pager asks for [min + (n-1)*20, min + n*20): the gap makes page 1 short and no
-            // row is repeated on page 2.
-            List<int> page1 = Database.GetOpsLogPage(min, min + 20).Select(l => l.ID).ToList();
-            List<int> page2 = Database.GetOpsLogPage(min + 20, min + 40).Select(l => l.ID).ToList();
-            Assert.Equal(ids.Take(19), page1);
-            Assert.Equal(ids.Skip(19), page2);
+            // The dialog reads the ID bounds; the pager covers their span and asks for
+            // [min + (n-1)*20, min + n*20) on page n.
+            int min = Database.GetOpsLogMinId(), max = Database.GetOpsLogMaxId();
+            int pageCount = (max - min + 1 + 19) / 20;
+            List<int> walked = new List<int>();
+            for (int page = 1; page <= pageCount; page++)
+            {
+                walked.AddRange(Database.GetOpsLogPage(min + (page - 1) * 20, min + page * 20).Select(l => l.ID));
+            }
+            Assert.Equal(left, walked);
         }
         #endregion
 
