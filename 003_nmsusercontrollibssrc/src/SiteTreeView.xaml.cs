@@ -150,7 +150,7 @@ namespace nms_usercontrol_libs.src
                     return -1;
                 }
                 System.Windows.Controls.TreeViewItem treeChlid = new System.Windows.Controls.TreeViewItem();
-                treeChlid.Header = string.Format(chlid.DisplayName);
+                treeChlid.Header = chlid.DisplayName;
                 treeChlid.Margin = new Thickness(1,2,1,2);
                 treeChlid.Tag = chlid;
                 // The child's Tag is set to the parent TreeViewItem so that delete can find the
@@ -238,7 +238,7 @@ namespace nms_usercontrol_libs.src
                     foreach (PropertyNodeItem pni in list)
                     {
                         AddNode(pni, pni1);
-                        AddNodeLoopEx(pni, pni.Children);
+                        AddNodeLoop(pni, pni.Children);
                     }
                 }
                 ExpandInternal(list, 1);
@@ -251,7 +251,8 @@ namespace nms_usercontrol_libs.src
             
         }
         /// <summary>
-        /// Used for keyword search results. Its body is the same as TreeViewInitializeComponent.
+        /// Used for keyword search results. Unlike TreeViewInitializeComponent, it leaves out empty
+        /// folders below the top level.
         /// </summary>
         private void TreeViewInitializeComponentEx(List<Tree> treeList)
         {

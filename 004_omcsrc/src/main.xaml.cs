@@ -1394,7 +1394,8 @@ namespace omc.src
 
         /// <summary>
         /// Selects a site found by the search dialog the same way a tree selection does. It also
-        /// sets the node type to Site so the property and debug actions target it.
+        /// sets the node type and the current tree node to the site so the property and debug
+        /// actions target it.
         /// </summary>
         private void SiteQueryHandler(object ss, SiteEventArgs ee)
         {
@@ -1403,6 +1404,9 @@ namespace omc.src
                 return;
 
             this.mCurrentTreeNodeType = TreeNodeType.Site;
+            Tree node = Database.GetTreeByID((int)TreeNodeType.Site, site.ID);
+            if (node != null)
+                this.mCurrentTree.Copy(node);
 
             DataGridBusiness dgBusiness = new DataGridBusiness();
 
