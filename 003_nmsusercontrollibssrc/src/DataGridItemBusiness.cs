@@ -25,7 +25,8 @@ namespace nms_usercontrol_libs.src
         /// Converts edited cell text into raw bytes for element.type. Numeric cases copy the first
         /// element.length bytes of the BitConverter result, which are the low-order bytes on a
         /// little-endian host, so element.length must be 1..4. Text that fails to parse gives all
-        /// zero bytes. UCHAR and any type not listed return null.
+        /// zero bytes. UCHAR is a 2-byte Int16, as BytesToString reads it. Any type not listed
+        /// returns null.
         /// </summary>
         public static byte[] ToBytes(DataGridItem element, string strValue)
         {
@@ -70,8 +71,8 @@ namespace nms_usercontrol_libs.src
                 case DataType.OCTSTR8B:
                     {
                         // Hex text is packed two characters per byte into a buffer of
-                        // element.length bytes.
-                        byte[] strDate = GetDateBytes(strValue);
+                        // element.length bytes, without the separators DisplayDatetime adds.
+                        byte[] strDate = GetDateBytes(strValue.Replace("-", "").Replace(" ", "").Replace(":", ""));
                         length         = (strDate.Length < element.length) ? strDate.Length : element.length;
                         output         = new byte[element.length];
                         Array.ConstrainedCopy(strDate, 0, output, 0, length);
@@ -133,13 +134,13 @@ namespace nms_usercontrol_libs.src
                         int i         = 0;
                         byte hexValue = 0;
                         // Expects the display form produced by BytesToString, e.g. "{00.1A.2B}":
-                        // braces trimmed, dot-separated hex parts.
+                        // braces trimmed, dot-separated hex parts. An empty or missing part gives 0.
                         strValue      = strValue.Trim(new char[]{'{','}'});
                         string[] sourceArr = strValue.Split(new char[]{'.'});
                         output = new byte[element.length];
                         foreach (string str in sourceArr )
                         {
-                            hexValue = System.Convert.ToByte(str, 16);
+                            hexValue = (str.Length > 0) ? System.Convert.ToByte(str, 16) : (byte)0;
                             output[i++] = hexValue;
                         }
                     }
@@ -173,6 +174,15 @@ namespace nms_usercontrol_libs.src
                     }
                     break;
                 case DataType.UCHAR:
+                    {
+                        output = new byte[element.length];
+                        Int16 int16Value = 0;
+                        if(Int16.TryParse(strValue, out int16Value))
+                        {
+                            byte[] byteValue = BitConverter.GetBytes(int16Value);
+                            Array.ConstrainedCopy(byteValue, 0, output, 0, element.length);
+                        }
+                    }
                     break;
             }
 
@@ -288,7 +298,7 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// Reads the text in character pairs, e.g. "1A2B" gives 0x1A 0x2B. A pair that CombineByte
         /// rejects becomes 0, because its result is not checked. Text shorter than two characters
-        /// gives an empty array.
+        /// gives an empty array, and an odd last character is left out.
         /// </summary>
         private static byte[] GetDateBytes(string strDate)
         {
@@ -300,7 +310,7 @@ namespace nms_usercontrol_libs.src
                 return output.ToArray();
             }
 
-            for (int i = 0; i < strValue.Length; i = i + 2)
+            for (int i = 0; i + 1 < strValue.Length; i = i + 2)
             {
                 byte _byte= 0;
                 CombineByte(strValue[i], strValue[i+1], out _byte);

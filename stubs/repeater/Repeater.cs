@@ -96,30 +96,31 @@ namespace RepeaterStandIn
             };
             Thread thread = new Thread(() =>
             {
-                while (true)
+                // Stop closes the socket under the loop at any point; a stopped loop ends quietly.
+                try
                 {
-                    IPEndPoint remote = new IPEndPoint(IPAddress.Any, 0);
-                    byte[] data;
-                    try
+                    while (!this._stopped)
                     {
-                        data = this._udp.Receive(ref remote);
+                        IPEndPoint remote = new IPEndPoint(IPAddress.Any, 0);
+                        byte[] data;
+                        try
+                        {
+                            data = this._udp.Receive(ref remote);
+                        }
+                        catch (SocketException)
+                        {
+                            continue;
+                        }
+                        byte[] answer = this.Process(data);
+                        if (answer != null)
+                        {
+                            this._omc = remote;
+                            this._udp.Send(answer, answer.Length, remote);
+                        }
                     }
-                    catch (SocketException)
-                    {
-                        if (this._stopped)
-                            return;
-                        continue;
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                        return;
-                    }
-                    byte[] answer = this.Process(data);
-                    if (answer != null)
-                    {
-                        this._omc = remote;
-                        this._udp.Send(answer, answer.Length, remote);
-                    }
+                }
+                catch (Exception) when (this._stopped)
+                {
                 }
             });
             thread.IsBackground = true;
