@@ -44,7 +44,8 @@ namespace omc.src
                 // out of this text, so the format must stay in step with Utility.Parser.
                 grpNames.Add(string.Format("{0}.{1}", grp.ID, grp.GroupName));
             }
-            // 绑定数据
+            // 绑定数据: the same list again counts as no change, so the box is unbound first
+            groupNameBox.ItemsSource = null;
             groupNameBox.ItemsSource = grpNames;
 
             // 默认选择项目

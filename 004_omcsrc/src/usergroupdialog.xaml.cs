@@ -15,8 +15,8 @@ namespace omc.src
     {
         /// <summary>
         /// Raised after Database reports a successful insert or update, and after every confirmed
-        /// delete whatever its result. This window reloads its own grid only on delete and search,
-        /// so subscribers must refresh their own views.
+        /// delete whatever its result. This window reloads its own grid after each change and
+        /// search; subscribers must refresh their own views.
         /// </summary>
         public event EventHandler EventNewUserGroupCompleted;
 
@@ -74,11 +74,12 @@ namespace omc.src
             NewGroupDialog dialog = new NewGroupDialog();
 
             // The insert happens here, in the parent, when the child dialog reports completion.
-            // The grid here is not reloaded afterwards.
             dialog.UserGroupEventCompleted += (object ss, UserGroupEventArgs rr) =>
             {
                 Group group = new Group(rr.Element.ID, rr.Element.GroupName, rr.Element.CreateTime);
                 bool bsuccess = Database.InsertGroup(group);
+                if (bsuccess)
+                    this.UserGroupDatabaseToCollection(Database.GetGroupAll());
                 if (bsuccess && EventNewUserGroupCompleted != null)
                 {
                     EventNewUserGroupCompleted(this, new EventArgs());
@@ -130,6 +131,8 @@ namespace omc.src
             {
                 Group group = new Group(rr.Element.ID, rr.Element.GroupName, rr.Element.CreateTime);
                 bool bsuccess = Database.UpdateGroup(group);
+                if (bsuccess)
+                    this.UserGroupDatabaseToCollection(Database.GetGroupAll());
                 if (bsuccess && EventNewUserGroupCompleted != null)
                 {
                     EventNewUserGroupCompleted(this, new EventArgs());
