@@ -38,6 +38,9 @@ namespace omc.src
             // i counts serial entries only, in file order. Network entries do not advance it, so
             // the nth serial entry fills the nth serial slot.
             int i = 0;
+            // The network rows carry their names also when the file holds no entry for them.
+            udpLanParameters.SetLanParametersName("UDP/RJ45", new LanConfigEventArgs());
+            tcpLanParameters.SetLanParametersName("TCP/GPRS", new LanConfigEventArgs());
             foreach (XmlElemetEx element in collection)
             { 
                 XmlType type = element.Type;
