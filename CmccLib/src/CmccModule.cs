@@ -142,18 +142,27 @@ namespace CmccLib.Cmcc
             return CmccUnpacketResult.Success;
         }
 
-        static CmccUnpacketResult Unescape(byte[] data, out byte[] body)
+        /// <summary>
+        /// The first pair of flags with something between them; false when there is none.
+        /// </summary>
+        static bool FindFrame(byte[] data, byte flag, out int start, out int stop)
         {
-            body = null;
-            int start = Array.IndexOf(data, Flag);
-            int stop = start < 0 ? -1 : Array.IndexOf(data, Flag, start + 1);
+            start = Array.IndexOf(data, flag);
+            stop = start < 0 ? -1 : Array.IndexOf(data, flag, start + 1);
             // Back-to-back flags (end of one frame, start of the next) hold no frame.
             while (stop == start + 1)
             {
                 start = stop;
-                stop = Array.IndexOf(data, Flag, start + 1);
+                stop = Array.IndexOf(data, flag, start + 1);
             }
-            if (start < 0 || stop < 0)
+            return start >= 0 && stop >= 0;
+        }
+
+        static CmccUnpacketResult Unescape(byte[] data, out byte[] body)
+        {
+            body = null;
+            int start, stop;
+            if (!FindFrame(data, Flag, out start, out stop))
                 return CmccUnpacketResult.FrameError;
             List<byte> list = new List<byte>();
             for (int i = start + 1; i < stop; i++)
@@ -177,14 +186,8 @@ namespace CmccLib.Cmcc
         static CmccUnpacketResult FromHex(byte[] data, out byte[] body)
         {
             body = null;
-            int start = Array.IndexOf(data, SmsFlag);
-            int stop = start < 0 ? -1 : Array.IndexOf(data, SmsFlag, start + 1);
-            while (stop == start + 1)
-            {
-                start = stop;
-                stop = Array.IndexOf(data, SmsFlag, start + 1);
-            }
-            if (start < 0 || stop < 0 || (stop - start - 1) % 2 != 0)
+            int start, stop;
+            if (!FindFrame(data, SmsFlag, out start, out stop) || (stop - start - 1) % 2 != 0)
                 return CmccUnpacketResult.FrameError;
             body = new byte[(stop - start - 1) / 2];
             for (int i = 0; i < body.Length; i++)
