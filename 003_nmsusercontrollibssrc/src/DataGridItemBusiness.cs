@@ -134,13 +134,15 @@ namespace nms_usercontrol_libs.src
                         int i         = 0;
                         byte hexValue = 0;
                         // Expects the display form produced by BytesToString, e.g. "{00.1A.2B}":
-                        // braces trimmed, dot-separated hex parts. An empty or missing part gives 0.
+                        // braces trimmed, dot-separated hex parts. An empty, missing or non-hex
+                        // part gives 0, and parts past element.length are left out.
                         strValue      = strValue.Trim(new char[]{'{','}'});
                         string[] sourceArr = strValue.Split(new char[]{'.'});
                         output = new byte[element.length];
                         foreach (string str in sourceArr )
                         {
-                            hexValue = (str.Length > 0) ? System.Convert.ToByte(str, 16) : (byte)0;
+                            if (i >= output.Length) break;
+                            byte.TryParse(str, NumberStyles.HexNumber, null, out hexValue);
                             output[i++] = hexValue;
                         }
                     }
@@ -263,9 +265,9 @@ namespace nms_usercontrol_libs.src
         }
 
         /// <summary>
-        /// Writes each byte as its hex digits and slices the result into a "YYYY-MM-DD hh:mm:ss"
-        /// layout. For example, 12 34 56 78 90 11 22 gives "1234-56-78 90:11:22". At least seven
-        /// bytes are needed to fill the fourteen characters.
+        /// Writes each byte as two uppercase hex digits and slices the result into a
+        /// "YYYY-MM-DD hh:mm:ss" layout. For example, 12 34 56 78 90 11 22 gives
+        /// "1234-56-78 90:11:22". At least seven bytes are needed to fill the fourteen characters.
         /// </summary>
         public static string DisplayDatetime(byte[] input)
         {
@@ -274,9 +276,9 @@ namespace nms_usercontrol_libs.src
             foreach (byte _byte in byteValue)
             {
                 int intValue      = int.Parse(_byte.ToString(), NumberStyles.Integer);
-                string strValue11 = System.Convert.ToString(intValue, 16);
+                string strValue11 = System.Convert.ToString(intValue, 16).ToUpper();
                 string strValue12 = string.Empty;
-                if(intValue < 10)
+                if(intValue < 16)
                 {
                     strValue12 = string.Format("0{0}", strValue11);
                 }
@@ -321,7 +323,7 @@ namespace nms_usercontrol_libs.src
         }
         /// <summary>
         /// Parts that do not parse as 0..255 are skipped and later parts move forward, so "10.x.1"
-        /// gives 10 1 0 0. Unfilled bytes stay 0.
+        /// gives 10 1 0 0. Unfilled bytes stay 0, and parts after the fourth are left out.
         /// </summary>
         private static byte[] GetIPToByte(string strIPv4)
         {
@@ -331,7 +333,7 @@ namespace nms_usercontrol_libs.src
             byte resultArg= 255;
             foreach (string element in ipArr)
             {
-                if(byte.TryParse(element.Trim(), out resultArg))
+                if(index < output.Length && byte.TryParse(element.Trim(), out resultArg))
                 {
                     output[index] = resultArg;
                     index++;
@@ -399,15 +401,15 @@ namespace nms_usercontrol_libs.src
                         {
                             case 4:
                                 uintValue = BitConverter.ToUInt32(data, 0);
-                                strNewValue = uintValue.ToString();
+                                strNewValue = (element.enname.IndexOf("VSWR") > 0) ? (uintValue / 10.0f).ToString() : uintValue.ToString();
                                 break;
                             case 2:
                                 uintValue = BitConverter.ToUInt16(data, 0);
-                                strNewValue = uintValue.ToString();
+                                strNewValue = (element.enname.IndexOf("VSWR") > 0) ? (uintValue / 10.0f).ToString() : uintValue.ToString();
                                 break;
                             case 1:
-                                // Reverses the VSWR scaling in ToBytes, e.g. 15 gives "1.5". This
-                                // applies only for 1-byte items.
+                                // Reverses the VSWR scaling in ToBytes, e.g. 15 gives "1.5", as
+                                // the 2- and 4-byte cases above do.
                                 if(element.enname.IndexOf("VSWR") > 0)
                                 {
                                     floatValue = (float)data[0];

@@ -61,7 +61,7 @@ namespace nms_usercontrol_libs.src
 
         /// <summary>
         /// Clamps the request to 1..PageCount and stores it, then asks PageChanging subscribers and
-        /// raises PageChanged unless one cancelled.
+        /// raises PageChanged unless one cancelled; a cancel puts the previous page back.
         /// </summary>
         internal void OnPageChanging(int pageIndex)
         {
@@ -74,8 +74,9 @@ namespace nms_usercontrol_libs.src
                 pageIndex = PageCount;
             }
 
-            // PageIndex is committed before PageChanging fires, so a cancel suppresses only
-            // PageChanged and does not restore the previous index.
+            // PageIndex is committed before PageChanging fires; a cancel suppresses PageChanged
+            // and restores the previous index.
+            int previousPageIndex = PageIndex;
             PageIndex = pageIndex;
 
             // Example: MinPageId 0, PageSize 20 and PageIndex 3 give 40 to 60; max is always min +
@@ -97,6 +98,10 @@ namespace nms_usercontrol_libs.src
                 {
                     PageChanged(this, new DataPagedEventArgs { CurrentPageIndex = PageIndex });
                 }
+            }
+            else
+            {
+                PageIndex = previousPageIndex;
             }
         }
 

@@ -96,8 +96,8 @@ namespace nms_usercontrol_libs.src
         }
 
         /// <summary>
-        /// Readonly is read at the time of this call; setting Readonly later switches the cell back
-        /// to a text box in any case.
+        /// Readonly is read at the time of this call; setting Readonly later to true switches the
+        /// cell back to a text box, and setting it to false runs this again.
         /// </summary>
         private void OnTextTypeChanged(DependencyPropertyChangedEventArgs args)
         {
@@ -211,12 +211,18 @@ namespace nms_usercontrol_libs.src
         }
 
         /// <summary>
-        /// Runs on every change, including a change back to false, so the cell always ends up as a
-        /// grey text box.
+        /// A read-only cell is a grey text box. A change back to false restores the text box's
+        /// own background and the editor that TextType picks.
         /// </summary>
         private void OnReadonlyChanged(DependencyPropertyChangedEventArgs args)
         {
             ToggleTextBox.IsReadOnly = Readonly;
+            if (Readonly == false)
+            {
+                ToggleTextBox.ClearValue(Control.BackgroundProperty);
+                OnTextTypeChanged(args);
+                return;
+            }
             ToggleTextBox.Background = Brushes.LightGray;
 
             ToggleTextBox.Visibility = Visibility.Visible;
@@ -227,10 +233,11 @@ namespace nms_usercontrol_libs.src
         {
             // Marked handled so the click does not bubble to the grid row.
             args.Handled = true;
-            // This is flipped on every click, whatever the type. It comes first so Checked or
-            // UnChecked fires before the matching word is written. That write re-enters
-            // OnTextChanged, which sets IsChecked to the value it already has.
-            this.IsChecked = !this.IsChecked;
+            // This is flipped only while the switch shows, that is when both editors are hidden.
+            // It comes first so Checked or UnChecked fires before the matching word is written.
+            // That write re-enters OnTextChanged, which sets IsChecked to the value it already has.
+            if (ToggleTextBox.Visibility != Visibility.Visible && ToggleComboBox.Visibility != Visibility.Visible)
+                this.IsChecked = !this.IsChecked;
             EnumObjectList enumList = new EnumObjectList();
             TypeParser parse = new TypeParser(this.TextType, enumList.ToArray());
             DataType datatype = parse.Type;

@@ -640,8 +640,9 @@ namespace nms_usercontrol_libs.src
                         // Once the total reaches the limit it never drops again, because tmp only
                         // grows. So every element after the first overflow is skipped, and the
                         // accepted elements are always a prefix of elementTmpList. That is why cnt
-                        // leading entries can be removed from the front below.
-                        if (tmp < sendIntervalBytes)
+                        // leading entries can be removed from the front below. A first element
+                        // that alone reaches the limit is still taken, and goes out by itself.
+                        if (tmp < sendIntervalBytes || cnt == 0)
                         {
                             cnt++;
                             tmpList.Add(element);
@@ -654,9 +655,6 @@ namespace nms_usercontrol_libs.src
                         elementTmpList.RemoveAt(0);
                     }
 
-                    // If the first leftover element alone reaches the limit, cnt is 0, nothing is
-                    // removed, and an empty list is raised. Every later reply then hits the same
-                    // first element again.
                     if (DataGridRequestProcessCompleted != null)
                         DataGridRequestProcessCompleted(this, new DataGridEventArgs(tmpList, dataGridCommand));
                 }
@@ -924,8 +922,9 @@ namespace nms_usercontrol_libs.src
                     tmp += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
                     // The first elements that fit under the limit are sent now. Everything from
                     // the first overflow onward waits in elementTmpList for
-                    // RepeaterParamProcessForDataGridView to send after replies arrive.
-                    if (tmp < sendIntervalBytes)
+                    // RepeaterParamProcessForDataGridView to send after replies arrive. A first
+                    // element that alone reaches the limit is sent by itself.
+                    if (tmp < sendIntervalBytes || tmpList.Count == 0)
                     {                      
                         tmpList.Add(element);
                     }else
@@ -969,7 +968,7 @@ namespace nms_usercontrol_libs.src
                 foreach (DataGridElement element in elementList)
                 {
                     tmp += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
-                    if (tmp < sendIntervalBytes)
+                    if (tmp < sendIntervalBytes || tmpList.Count == 0)
                     {
 
                         tmpList.Add(element);

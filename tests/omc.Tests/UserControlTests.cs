@@ -20,8 +20,8 @@ namespace omc.Tests
         [InlineData("STR16B", 6, "abc", new byte[] { 0x61, 0x62, 0x63, 0, 0, 0 }, "abc")]
         [InlineData("IPV4", 4, "192.168.1.20", new byte[] { 192, 168, 1, 20 }, "192.168.1.20")]
         [InlineData("MACADDRESS", 6, "{00.1A.2B.3C.4D.5E}", new byte[] { 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }, "{00.1A.2B.3C.4D.5E}")]
-        [InlineData("MACADDRESS", 6, "", new byte[] { 0, 0, 0, 0, 0, 0 }, "{00.00.00.00.00.00}")]
-        [InlineData("OCTSTR8B", 7, "20261213171200", new byte[] { 0x20, 0x26, 0x12, 0x13, 0x17, 0x12, 0x00 }, "2026-12-13 17:12:00")]
+        [InlineData("MACADDRESS", 3, "{zz.1A.2B.3C}", new byte[] { 0x00, 0x1A, 0x2B }, "{00.1A.2B}")]
+        [InlineData("OCTSTR8B", 7, "2026121317125", new byte[] { 0x20, 0x26, 0x12, 0x13, 0x17, 0x12, 0x00 }, "2026-12-13 17:12:00")]
         [InlineData("UCHAR", 2, "-2", new byte[] { 0xFE, 0xFF }, "-2")]
         public void CellTextConvertsToBytesAndBack(string type, int length, string text, byte[] bytes, string back)
         {
