@@ -13,7 +13,7 @@ namespace nms_utility_lib
             MD5 md5 = new MD5CryptoServiceProvider();
 
             //compute hash from the bytes of text  
-            byte[] b = ASCIIEncoding.ASCII.GetBytes(text);
+            byte[] b = Encoding.UTF8.GetBytes(text);
             if (b == null) { return null; }  
             byte[] hash = md5.ComputeHash(b);
            

@@ -9,6 +9,7 @@ namespace omc.Tests
         public void EncryptGivesUpperCaseMd5Hex()
         {
             Assert.Equal("21232F297A57A5A743894A0E4A801FC3", Utility.Encrypt("admin"));
+            Assert.NotEqual(Utility.Encrypt("密码"), Utility.Encrypt("口令"));
         }
 
         [Theory]
