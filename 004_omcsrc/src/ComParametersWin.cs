@@ -240,9 +240,10 @@ namespace omc.src
             }
             catch(Exception ee)
             {
-                // Failures only go to the console: no message is shown and the window stays open.
+                // Failures are shown in a message box and the window stays open.
                 // A failure while writing the file leaves subscribers unnotified.
                 Console.WriteLine(ee.Message);
+                MessageBox.Show(ee.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }// end method btnSave_ClickHandler
 

@@ -165,8 +165,9 @@ namespace omc.src
             }
             catch (Exception ee)
             {
-                // Any failure only goes to the console. The grid keeps its previous rows.
+                // Any failure is shown in a message box. The grid keeps its previous rows.
                 Console.WriteLine(ee.Message);
+                MessageBox.Show(ee.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }// end methoe btnSearch_ClickHandler
 

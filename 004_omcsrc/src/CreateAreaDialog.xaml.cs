@@ -41,6 +41,7 @@ namespace omc.src
             catch (Exception exp)
             {
                 Console.WriteLine(exp.Message);
+                MessageBox.Show(exp.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

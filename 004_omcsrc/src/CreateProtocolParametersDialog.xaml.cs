@@ -44,7 +44,7 @@ namespace omc.src
                 {
                     // The MOID is always read as hex, as the label says, and a "0x" prefix is
                     // accepted too. Text that is not hex, or a value over 0xFFFF, throws; the
-                    // exception is only logged and the dialog stays open.
+                    // exception is shown and the dialog stays open.
                     element.Moid = Convert.ToUInt16(this.moidBox.Text.Trim(),16);
                 }
 
@@ -92,13 +92,19 @@ namespace omc.src
 
                     MessageBox.Show("Create the moid successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
+                else
+                {
+                    MessageBox.Show("Create the moid fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
+                }
 
-                // The dialog closes whether or not the insert succeeded.
+                // The dialog closes only after a successful insert.
                 this.Close();
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

@@ -180,11 +180,19 @@ namespace omc.src
                 {
                     String nodeName = String.Format("{0}({1}-{2})", site.SiteName, site.SiteId, site.SubId);
                     // Batch variant: the parent node comes from the tree argument rather than
-                    // site.PID, and unlike the single version nothing is rolled back when the tree
-                    // insert fails.
+                    // site.PID; a failed tree insert is rolled back as in the single version.
                     Tree newTree = new Tree(3, newSite.ID, tree.ID, 0, nodeName);
                     result = Database.InsertTreeElement(newTree);
+                    if (!result)
+                    {
+                        Database.SiteDelete(site);
+                        Database.DeleteSiteMoidTable(tableName);
+                    }
                 }
+            }
+            else
+            {
+                Database.DeleteSiteMoidTable(tableName);
             }
             return result;
         }
@@ -394,7 +402,17 @@ namespace omc.src
                     // sibling.
                     Tree tree = new Tree((int)eTreeType.SITE, newSite.ID, currentSelectedTree.NodePID, 0, nodeName);
                     result = Database.InsertTreeElement(tree);
+                    // As in CreateSiteToDatabase, a failed tree insert removes the new row and table.
+                    if (!result)
+                    {
+                        Database.SiteDelete(site);
+                        Database.DeleteSiteMoidTable(tableName);
+                    }
                 }
+            }
+            else
+            {
+                Database.DeleteSiteMoidTable(tableName);
             }
 
             return result;

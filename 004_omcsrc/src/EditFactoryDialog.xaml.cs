@@ -76,8 +76,9 @@ namespace omc.src
             }
             catch (Exception ex)
             {
-                // Errors are only logged, and the dialog stays open.
+                // Errors are shown and logged, and the dialog stays open.
                 Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, "Warning", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
 

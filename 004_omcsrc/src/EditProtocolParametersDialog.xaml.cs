@@ -128,8 +128,8 @@ namespace omc.src
 
                 Moid moid = this.mCurrentElement.ToMoid();
 
-                // The dialog closes even when the update fails, but the completion event fires
-                // only on success.
+                // On failure a message is shown and the dialog stays open; the completion event
+                // fires only on success.
                 if (nms_database_lib.Database.UpdateMoid(moid) == true)
                 {
                     if (this.EditProtocolParametersCompleted != null)
@@ -137,12 +137,18 @@ namespace omc.src
                         this.EditProtocolParametersCompleted(this, new EventArgs());
                     }
                 }
+                else
+                {
+                    MessageBox.Show("Update the moid fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
+                }
 
                 this.Close();
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

@@ -114,9 +114,9 @@ namespace omc.src
             }
             catch (Exception ex)
             {
-                // A failure is only written to the console, and the dialog stays open with no
-                // message.
+                // A failure is shown in a message box, and the dialog stays open.
                 Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
 

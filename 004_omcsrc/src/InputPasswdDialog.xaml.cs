@@ -59,6 +59,7 @@ namespace omc.src
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }
 

@@ -74,13 +74,14 @@ namespace omc.src
                 }
 
                 // The dialog closes after the event handlers return; an exception in a handler
-                // skips the close and is only written to the console.
+                // skips the close and is shown in a message box.
                 this.Close();
 
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, "Warning", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

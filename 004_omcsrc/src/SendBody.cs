@@ -36,8 +36,8 @@ namespace omc.src
         /// </summary>
         public int MinTimeout
         {
-            get { return this._maxTimeout; }
-            set { this._maxTimeout = value * 1000; }
+            get { return this._minTimeout; }
+            set { this._minTimeout = value * 1000; }
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace omc.src
             {
                 if (siteModelData.PacketNumber == packetNumber)
                 {
-                    base.Items.Remove(siteModelData);
+                    this.Remove(siteModelData);
                     // Returning right after the removal keeps the foreach from advancing over the
                     // changed list, which would throw InvalidOperationException.
                     return;

@@ -100,16 +100,18 @@ namespace omc.src
                 if (Database.DeleteBaseStat(o.DataGridAreaToBaseStat()))
                 {
                     // 如果成功则 进行Tree表的删除
-                    Database.DeleteTreeByNameType(2, o.BtsName);
+                    bool treeDeleted = Database.DeleteTreeByNameType(2, o.BtsName);
                     // 刷新datagrid
                     List<BaseStat> labelstat_list = Database.GetBaseStatAll();
-                    // The tree node is removed only after DeleteBaseStat returned true. The result
-                    // of DeleteTreeByNameType is not checked, so the refresh and success message
-                    // follow either way. Type code 2 is the same one used by GetTreeByID in the
-                    // edit handlers.
+                    // The tree node is removed only after DeleteBaseStat returned true. The grid
+                    // is refreshed either way, and a failed node delete shows the failure message.
+                    // Type code 2 is the same one used by GetTreeByID in the edit handlers.
                     DataGridInitializeComponentRefresh(labelstat_list);
 
-                    System.Windows.MessageBox.Show("Delete BTS information successfully", "information", MessageBoxButton.OK, MessageBoxImage.Information);
+                    if (treeDeleted)
+                        System.Windows.MessageBox.Show("Delete BTS information successfully", "information", MessageBoxButton.OK, MessageBoxImage.Information);
+                    else
+                        System.Windows.MessageBox.Show("Delete BTS information fail,please try again", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 else
                     System.Windows.MessageBox.Show("Delete BTS information fail,please try again", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -117,6 +119,7 @@ namespace omc.src
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                System.Windows.MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
         }
@@ -201,6 +204,7 @@ namespace omc.src
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                System.Windows.MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
         /// <summary>

@@ -160,6 +160,7 @@ namespace omc.src
 
                 // The same Site object is reused for every sub-site; SubId runs 1 to the count,
                 // and SiteIndex and PID are changed in place each pass.
+                bool subSitesSaved = true;
                 for (int i = 1; i <= newSitCount; i++)
                 {
                     //批量更新站点的信息，注意站点信息和父节点
@@ -173,10 +174,10 @@ namespace omc.src
 
                     //获取主站点的树节点
                     Tree mainTree = Database.GetTreeByID((int)eTreeType.SITE, mainSite.ID);
-                    if (mainTree != null)
+                    //将子站点保存到数据库中
+                    if (mainTree == null || !db.CreateSiteToDatabase(site, mainTree))
                     {
-                        //将子站点保存到数据库中
-                        db.CreateSiteToDatabase(site, mainTree);
+                        subSitesSaved = false;
                     }
                 }
                 //触发添加站点事件完成后的参数
@@ -184,12 +185,13 @@ namespace omc.src
                 {
                     CreateSiteHandler(this,new EventArgs() );
                 }
-                MessageBox.Show("Create the site successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                MessageBox.Show(subSitesSaved ? "Create the site successfully" : "Create the sub site fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 this.Close();
 
             }catch (Exception exp)
             {
                 Console.WriteLine(exp.Message);
+                MessageBox.Show(exp.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
 
         }

@@ -204,6 +204,7 @@ namespace omc.src
                             SoundPlayer sp = new SoundPlayer();
                             sp.SoundLocation = strSoundPath;
                             sp.PlaySync(); 
+                            sp.Dispose();
                         }
 
                         this.mSoundPathfileCollection.RemoveAt(0);
@@ -279,9 +280,9 @@ namespace omc.src
                         args = new CommuEventArgs(info.Data, info.Mode);
                         args.IsReceive = true;
 
-                        // Invoke blocks this thread until the UI thread has handled the timeout,
-                        // and the queue lock is still held while it waits.
-                        this.Dispatcher.Invoke(new CommunDataReceiveHandler(OnCommunDataReceiveHandler), info, args);
+                        // BeginInvoke only queues the timeout for the UI thread, so the queue lock is
+                        // not held while the UI thread, which takes the same lock, handles it.
+                        this.Dispatcher.BeginInvoke(new CommunDataReceiveHandler(OnCommunDataReceiveHandler), info, args);
                     }
 
                     // The scratch list is reused on every pass, so it must be emptied or the same
@@ -529,7 +530,9 @@ namespace omc.src
                 if (File.Exists(parser.FullFileName) == true)
                 {
                     this.modeXmlElementCollection.Clear();
-                    parser.FromXml(this.modeXmlElementCollection);
+                    // A file that does not parse is reported, and the handlers below are still wired.
+                    try { parser.FromXml(this.modeXmlElementCollection); }
+                    catch (Exception ex) { this.LogAsciiComponentProcess(MessageType.ERR, ex.Message); }
                 }
 
                 this.communicateBase.CommunDataReceiveComplated += new CommunDataReceiveHandler((s, e) =>
@@ -721,8 +724,10 @@ namespace omc.src
                     return;
 
                 // The matching pending request is removed by packet id before the status checks,
-                // so even an error reply stops that request from timing out later.
-                this.mSendQueueCollection.RemoveGenericSiteModelData(np.packetId);
+                // so even an error reply stops that request from timing out later. The send thread
+                // walks the queue under its lock, so the queue is changed under it too.
+                lock (this.mSendQueueCollection)
+                    this.mSendQueueCollection.RemoveGenericSiteModelData(np.packetId);
 
                 if (e.Mode == CommunicateMode.SMS)
                 {
@@ -1162,7 +1167,8 @@ namespace omc.src
                     }
                     // The timeout comes from the link configuration element. This means only modes
                     // that have such an element ever time out.
-                    this.mSendQueueCollection.CreateGenericSiteModelData(modeXmlElementEx.Timeout, 0, packet, mode, data);
+                    lock (this.mSendQueueCollection)
+                        this.mSendQueueCollection.CreateGenericSiteModelData(modeXmlElementEx.Timeout, 0, packet, mode, data);
                 }
                 else
                 {
@@ -2552,7 +2558,7 @@ namespace omc.src
                 parser.WriteValue("AlarmSound", "MajorAlarm", element.MajorText);
                 parser.WriteValue("AlarmSound", "MinorAlarm", element.MinorText);
                 parser.WriteValue("AlarmSound", "WarningAlarm", element.WarningText);
-                parser.WriteValue("AlarmSelect", "IsOpenSound", element.IsOpenSound == true ? " True" : "Flase");
+                parser.WriteValue("AlarmSelect", "IsOpenSound", element.IsOpenSound == true ? "True" : "Flase");
             }
             catch (Exception ex)
             {

@@ -135,6 +135,7 @@ namespace omc.src
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                System.Windows.MessageBox.Show(ex.Message, "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

@@ -245,5 +245,19 @@ namespace omc.Tests
             Assert.False(this.comm.Send(query, new CommuEventArgs(query, Site, Sub)));
             Assert.False(this.comm.SendToCsd(query, Site, Sub));
         }
+
+        [Fact]
+        public void AnsweredPacketLeavesTheSendQueueAndTellsItsView()
+        {
+            omc.src.SendQueueCollection queue = new omc.src.SendQueueCollection();
+            queue.CreateGenericSiteModelData(3, 0, 7, CommunicateMode.UDP, new byte[] { 0x7E });
+            int changes = 0;
+            queue.CollectionChanged += (s, e) => changes++;
+
+            queue.RemoveGenericSiteModelData(7);
+
+            Assert.Equal(1, changes);
+            Assert.Null(queue.GetGenericSiteModelDataByPacketNumber(7));
+        }
     }
 }

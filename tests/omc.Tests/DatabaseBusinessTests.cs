@@ -146,6 +146,12 @@ namespace omc.Tests
             Tree btsNode = Database.GetTreeByID((int)eTreeType.BTS, storedBts.ID);
             Assert.Equal(1, btsNode.NodePID);
 
+            // A BTS that holds a node is refused and keeps its own node.
+            Assert.True(Database.InsertTreeElement(new Tree((int)eTreeType.SITE, 0, btsNode.ID, 0, "Held site")));
+            Assert.False(_business.DeleteBtsFormDatabase(storedBts));
+            Assert.NotNull(Database.GetTreeById(btsNode.ID));
+            Assert.True(Database.DeleteTreeByNameType((int)eTreeType.SITE, "Held site"));
+
             // An area that holds a BTS is refused and keeps its node.
             BaseStat child = new BaseStat();
             child.PID = areaNode.ID;
