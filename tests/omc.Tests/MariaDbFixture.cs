@@ -11,7 +11,7 @@ namespace omc.Tests
     /// <summary>
     /// A private MariaDB server for the tests: a data folder made with mariadb-install-db in a
     /// temporary folder, mariadbd on a Unix socket there (no network, no grant tables), the shipped
-    /// schema 002_nmsdatabaselib/sql/omc.sql loaded, and Database.ConnectionString pointed at it.
+    /// schema nms_database_lib/sql/omc.sql loaded, and Database.ConnectionString pointed at it.
     /// Stopped and deleted on dispose.
     /// </summary>
     public sealed class MariaDbFixture : IDisposable
@@ -74,17 +74,17 @@ namespace omc.Tests
         }
 
         /// <summary>
-        /// 002_nmsdatabaselib/sql/omc.sql, found from the test folder upwards.
+        /// nms_database_lib/sql/omc.sql, found from the test folder upwards.
         /// </summary>
         private static string FindSchema()
         {
             for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
             {
-                string path = Path.Combine(d.FullName, "002_nmsdatabaselib", "sql", "omc.sql");
+                string path = Path.Combine(d.FullName, "nms_database_lib", "sql", "omc.sql");
                 if (File.Exists(path))
                     return path;
             }
-            throw new FileNotFoundException("002_nmsdatabaselib/sql/omc.sql not found");
+            throw new FileNotFoundException("nms_database_lib/sql/omc.sql not found");
         }
 
         private static void Run(string file, string args, string input)

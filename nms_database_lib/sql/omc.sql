@@ -1,6 +1,6 @@
 -- Schema and first rows of the OMC database (MariaDB), used by nms_database_lib.Database.
--- Load it with:  mariadb -u root -p < 002_nmsdatabaselib/sql/omc.sql
--- Column order of each table = its column enum in 002_nmsdatabaselib/src (readers index by them).
+-- Load it with:  mariadb -u root -p < nms_database_lib/sql/omc.sql
+-- Column order of each table = its column enum in nms_database_lib/src (readers index by them).
 -- Times and dates are VARCHAR: callers store DateTime.Now.ToString() and search it with LIKE.
 -- String columns are NOT NULL DEFAULT '': Database stores a null string as ''.
 
