@@ -39,14 +39,14 @@ namespace nms_utility_lib
         {
             if (string.IsNullOrEmpty(strText)) { return 0; }
 
-            byte maxValue = 0;
+            byte segmentValue = 0;
             string[] arrSegment = strText.Split('.');
-            if (arrSegment.Length > 0 && !byte.TryParse(arrSegment[0], out maxValue))
+            if (arrSegment.Length > 0 && !byte.TryParse(arrSegment[0], out segmentValue))
             {
                 return 0;
             }           
 
-            return maxValue;
+            return segmentValue;
 
         }
 
