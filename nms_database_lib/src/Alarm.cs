@@ -72,9 +72,6 @@ namespace nms_database_lib
             AlarmName = name;
             AlarmTime = time;
             AlarmLevel = level;
-            // AlarmTime is assigned twice with the same value; removing either assignment changes
-            // nothing.
-            AlarmTime = time;
             AlarmArea = area;
             SiteName = siteName;
             AlarmDetail = detail;
@@ -101,7 +98,6 @@ namespace nms_database_lib
             AlarmName = name;
             AlarmTime = time;
             AlarmLevel = level;
-            AlarmTime = time;
             AlarmArea = area;
             SiteName = siteName;
             AlarmDetail = detail;

@@ -6,7 +6,7 @@ using System.Data.Common;
 namespace nms_database_lib
 {
     /// <summary>
-    /// Part 2 of the data layer: users, groups, factories, the master moid list, device types,
+    /// The rest of the data layer: users, groups, factories, the master moid list, device types,
     /// enum definitions, the parameter history, the operation log and the alarm history. Columns
     /// are selected in the order of their *Column enum, by which the readers index them.
     /// </summary>
