@@ -81,7 +81,7 @@ namespace omc.src
         #region 告警历史数据
         private AlarmHistoryCollection majorAlarmCollection = new AlarmHistoryCollection();
         private AlarmHistoryCollection minorAlarmCollection = new AlarmHistoryCollection();
-        private AlarmHistoryCollection wringAlarmCollection = new AlarmHistoryCollection();
+        private AlarmHistoryCollection warningAlarmCollection = new AlarmHistoryCollection();
         #endregion
 
         #region 告警、警告当前选择响铃参数
@@ -89,7 +89,7 @@ namespace omc.src
         #endregion
 
         #region 解析CSD过程中AT指令是否成功初始化
-        private bool mCsdDailPhoneNumberFlag = false;
+        private bool mCsdHangupRequested = false;
         private int mCurrentInitializeTimes = 0;
         #endregion
 
@@ -98,14 +98,14 @@ namespace omc.src
         #endregion
 
         #region 声音子线程
-        private System.Threading.Thread mSendThreadComponentId = null;
+        private System.Threading.Thread mSendThread = null;
         private bool mSendThreadComponentRunning = false;
         private SendQueueCollection mSendQueueCollection = new SendQueueCollection();
         #endregion
 
         #region 告警、警告响铃文件名队列集合
         private SoundPathfileCollection mSoundPathfileCollection = new SoundPathfileCollection();
-        private System.Threading.Thread mSoundThreadComponentId = null;
+        private System.Threading.Thread mSoundThread = null;
         private bool mSoundThreadComponentRunning = false;
         #endregion
 
@@ -151,8 +151,8 @@ namespace omc.src
         {
             this.mSoundPathfileCollection.Clear();
             this.mSoundThreadComponentRunning = true;
-            this.mSoundThreadComponentId = new System.Threading.Thread(OnSoundThreadComponentRoutine);
-            this.mSoundThreadComponentId.Start();
+            this.mSoundThread = new System.Threading.Thread(OnSoundThreadComponentRoutine);
+            this.mSoundThread.Start();
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace omc.src
             if (this.mSoundThreadComponentRunning == true)
             {
                 this.mSoundThreadComponentRunning = false;
-                this.mSoundThreadComponentId.Abort();
+                this.mSoundThread.Abort();
             }
         }
 
@@ -175,8 +175,8 @@ namespace omc.src
         /// </summary>
         private void OnSoundThreadComponentRoutine()
         {
-            SoundPathfileCollection tag = null;
-            bool LockTaken;
+            SoundPathfileCollection lockedCollection = null;
+            bool lockTaken;
 
             do
             {
@@ -186,13 +186,13 @@ namespace omc.src
                     continue;
                 }
 
-                LockTaken = false;
+                lockTaken = false;
 
                 try
                 {
-                    // The collection itself is the lock object, and tag keeps the exact instance
-                    // that was entered so Exit releases that same object.
-                    System.Threading.Monitor.Enter(tag = this.mSoundPathfileCollection, ref LockTaken);
+                    // The collection itself is the lock object, and lockedCollection keeps the exact
+                    // instance that was entered so Exit releases that same object.
+                    System.Threading.Monitor.Enter(lockedCollection = this.mSoundPathfileCollection, ref lockTaken);
 
                     if (0 < this.mSoundPathfileCollection.Count)
                     {
@@ -212,8 +212,8 @@ namespace omc.src
                 }
                 finally
                 {
-                    if (LockTaken == true)
-                        System.Threading.Monitor.Exit(tag);
+                    if (lockTaken == true)
+                        System.Threading.Monitor.Exit(lockedCollection);
                 }
 
                 Thread.Sleep(100);
@@ -227,8 +227,8 @@ namespace omc.src
         {
             this.mSendQueueCollection.Clear();
             this.mSendThreadComponentRunning = true;
-            this.mSendThreadComponentId = new System.Threading.Thread(OnSendThreadComponentRoutine);
-            this.mSendThreadComponentId.Start();
+            this.mSendThread = new System.Threading.Thread(OnSendThreadComponentRoutine);
+            this.mSendThread.Start();
         }
 
         /// <summary>
@@ -240,16 +240,16 @@ namespace omc.src
             SendQueueCollection timeoutDatasCollection = new SendQueueCollection();
             CommuEventArgs args;
             String strValue;
-            bool LockTaken;
-            SendQueueCollection tag = null;
+            bool lockTaken;
+            SendQueueCollection lockedQueue = null;
 
             do
             {
-                LockTaken = false;
+                lockTaken = false;
 
                 try
                 {
-                    System.Threading.Monitor.Enter(tag = this.mSendQueueCollection, ref LockTaken);
+                    System.Threading.Monitor.Enter(lockedQueue = this.mSendQueueCollection, ref lockTaken);
 
                     // Timed-out entries are only collected here and removed in the second loop.
                     // Removing them inside this foreach would change the collection while it is
@@ -291,21 +291,21 @@ namespace omc.src
                 }
                 finally
                 {
-                    if (LockTaken == true)
-                        System.Threading.Monitor.Exit(tag);
+                    if (lockTaken == true)
+                        System.Threading.Monitor.Exit(lockedQueue);
                 }
 
                 // The hangup request comes from three places: the Disconnect menu, a NO CARRIER
                 // reply, and the idle limit below. It is handled here on the worker thread so the
                 // serial port is closed away from the UI. Only the log line is marshalled back
                 // through the Dispatcher.
-                if (this.mCsdDailPhoneNumberFlag == true)
+                if (this.mCsdHangupRequested == true)
                 {
                     strValue = string.Empty;
                     // The flag is cleared before the port is disposed, so a request raised while
                     // the dispose is running starts a new hangup on the next pass instead of being
                     // lost.
-                    this.mCsdDailPhoneNumberFlag = false;
+                    this.mCsdHangupRequested = false;
 
                     if (this.communicateBase.DisponseCSDServer(this.mCurrentSite.SiteId, this.mCurrentSite.SubId) == true)
                     {
@@ -328,7 +328,7 @@ namespace omc.src
                     // is hung up.
                     if (this.mCsdDailDialog.IsStartCount++ >= 2400)
                     {
-                        this.mCsdDailPhoneNumberFlag = true;
+                        this.mCsdHangupRequested = true;
                         this.mCsdDailDialog.IsStartCount = 0;
                         this.mCsdDailDialog.IsStartCSD = false;
                     }
@@ -355,20 +355,20 @@ namespace omc.src
             {
                 this.botStatusBar.MajorAlarmEventHandler += new EventHandler((s, e) =>
                 {
-                    MajorAlarmDialog dialg = new MajorAlarmDialog(this.majorAlarmCollection, string.Format("Major Dialog", 0));
-                    dialg.ShowDialog();
+                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.majorAlarmCollection, string.Format("Major Dialog", 0));
+                    dialog.ShowDialog();
                 });
 
                 this.botStatusBar.MinorAlarmEventHandler += new EventHandler((s, e) =>
                 {
-                    MajorAlarmDialog dialg = new MajorAlarmDialog(this.minorAlarmCollection, string.Format("Minor Dialog", 0));
-                    dialg.ShowDialog();
+                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.minorAlarmCollection, string.Format("Minor Dialog", 0));
+                    dialog.ShowDialog();
                 });
 
                 this.botStatusBar.WringAlarmEventHandler += new EventHandler((s, e) =>
                 {
-                    MajorAlarmDialog dialg = new MajorAlarmDialog(this.wringAlarmCollection, string.Format("Warning Dialog", 0));
-                    dialg.ShowDialog();
+                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.warningAlarmCollection, string.Format("Warning Dialog", 0));
+                    dialog.ShowDialog();
                 });
 
                 this.botStatusBar.UserCurrentEventHandler += new EventHandler((s, e) =>
@@ -647,7 +647,7 @@ namespace omc.src
                 // else is modem text and is logged verbatim.
                 if (strText.StartsWith("~"))
                 {
-                    this.LogHexRecevieDataProcess(e.Data, MessageType.RCV);
+                    this.LogHexDataProcess(e.Data, MessageType.RCV);
                 }
                 else
                 {
@@ -664,7 +664,7 @@ namespace omc.src
                     // send thread to release the port.
                     if (strCsd.ToUpper().IndexOf("NO CARRIER") >= 0)
                     {
-                        this.mCsdDailPhoneNumberFlag = true;
+                        this.mCsdHangupRequested = true;
                         this.mCsdDailDialog.IsStartCSD = false;
                     }
                 }
@@ -858,7 +858,7 @@ namespace omc.src
                                 {
                                     this.botStatusBar.DecMinorAlarmCount();
                                 }
-                                else if (this.wringAlarmCollection.DeleteGenericAlarmHistoryData(alarm.SiteId, alarm.SubId, alarm.AlarmName, alarm.AlarmArea))
+                                else if (this.warningAlarmCollection.DeleteGenericAlarmHistoryData(alarm.SiteId, alarm.SubId, alarm.AlarmName, alarm.AlarmArea))
                                 {
                                     this.botStatusBar.DecWarningAlarmCount();
                                 }
@@ -875,7 +875,7 @@ namespace omc.src
                                 // mRealtimeAlarmTotalCount is a running index shared by all three
                                 // collections, so every raised alarm gets a distinct number in
                                 // this session.
-                                this.wringAlarmCollection.CreateGenericAlarmHistoryData(this.mRealtimeAlarmTotalCount++, alarm.SiteId, alarm.SubId, alarm.SiteName,
+                                this.warningAlarmCollection.CreateGenericAlarmHistoryData(this.mRealtimeAlarmTotalCount++, alarm.SiteId, alarm.SubId, alarm.SiteName,
                                     alarm.AlarmName, alarm.AlarmLevel, alarm.AlarmArea, alarm.AlarmDetail, alarm.AlarmTime);
                                 break;
 
@@ -1030,16 +1030,16 @@ namespace omc.src
             }
         }
 
-        private void TreeViewContentMenuConnect(bool bFlags)
+        private void TreeViewContentMenuConnect(bool enabled)
         {
-            this.siteTreeView.TreeViewContentMenuConnect(bFlags);
+            this.siteTreeView.TreeViewContentMenuConnect(enabled);
         }
 
         /// <summary>
         /// Builds the hex log text. Bytes 0x7E and 0x21 are written as the characters '~' and '!',
         /// and every other byte as two hex digits. For example, 7E 01 21 becomes "~01!".
         /// </summary>
-        private void LogHexRecevieDataProcess(byte[] data, MessageType type)
+        private void LogHexDataProcess(byte[] data, MessageType type)
         {
             try
             {
@@ -1082,7 +1082,7 @@ namespace omc.src
                     return;
                 }
 
-                bool bFlags = false;
+                bool sent = false;
                 XmlElemetEx modeXmlElementEx = null;
 
                 CommunicateMode mode = (CommunicateMode)this.mCurrentSite.CommMode;
@@ -1092,17 +1092,17 @@ namespace omc.src
                         // Sending counts as CSD activity and restarts the idle count.
                         this.mCsdDailDialog.IsStartCount = 0;
                         modeXmlElementEx = this.GetXmlElementEx(XmlType.CsdElement, this.mCurrentSite.CommName);
-                        bFlags = communicateBase.SendToCsd(data, this.mCurrentSite.SiteId, this.mCurrentSite.SubId);
+                        sent = communicateBase.SendToCsd(data, this.mCurrentSite.SiteId, this.mCurrentSite.SubId);
                         break;
 
                     case CommunicateMode.GPRS:
                         modeXmlElementEx = this.GetXmlElementEx(XmlType.TcpElement, null);
-                        bFlags = communicateBase.Send(data, new CommuEventArgs(data,  this.mCurrentSite.SiteId, this.mCurrentSite.SubId));
+                        sent = communicateBase.Send(data, new CommuEventArgs(data,  this.mCurrentSite.SiteId, this.mCurrentSite.SubId));
                         break;
 
                     case CommunicateMode.KZG:
                         modeXmlElementEx = this.GetXmlElementEx(XmlType.KzgElement, this.mCurrentSite.CommName);
-                        bFlags = communicateBase.Send(
+                        sent = communicateBase.Send(
                         data,
                         new CommuEventArgs(data,  this.mCurrentSite.CommName, CommunicateMode.KZG)
                         );
@@ -1118,7 +1118,7 @@ namespace omc.src
                             return;
                         }
                         modeXmlElementEx = this.GetXmlElementEx(XmlType.ModemElement, this.mCurrentSite.CommName);
-                        bFlags = communicateBase.Send(
+                        sent = communicateBase.Send(
                         data,
                         new CommuEventArgs(data, this.mCurrentSite.CommName, this.mCurrentSite.Telphone)
                         );
@@ -1126,7 +1126,7 @@ namespace omc.src
 
                     case CommunicateMode.TCP:
                         modeXmlElementEx = this.GetXmlElementEx(XmlType.TcpElement, null);
-                        bFlags = communicateBase.Send(data, new CommuEventArgs(data, this.mCurrentSite.SiteId, this.mCurrentSite.SubId));
+                        sent = communicateBase.Send(data, new CommuEventArgs(data, this.mCurrentSite.SiteId, this.mCurrentSite.SubId));
                         break;
 
                     case CommunicateMode.UDP:
@@ -1134,7 +1134,7 @@ namespace omc.src
                         // An IP address that cannot be parsed throws here, and the exception is
                         // logged by the catch.
                         IPAddress ip = IPAddress.Parse(this.mCurrentSite.IPAddress);
-                        bFlags = communicateBase.Send(data, new CommuEventArgs(data, new IPEndPoint(ip, this.mCurrentSite.Port)));
+                        sent = communicateBase.Send(data, new CommuEventArgs(data, new IPEndPoint(ip, this.mCurrentSite.Port)));
                         break;
 
                     case CommunicateMode.WebService:
@@ -1146,7 +1146,7 @@ namespace omc.src
                 }
 
                 // A failed send is never queued, so it cannot be replayed as a timeout.
-                if (bFlags == false)
+                if (sent == false)
                 {
                     MessageBox.Show(
                     "The communicate mode not open,please open it try again", "Prompt ...",
@@ -1163,7 +1163,7 @@ namespace omc.src
                     }
                     else
                     {
-                        this.LogHexRecevieDataProcess(data, MessageType.SND);
+                        this.LogHexDataProcess(data, MessageType.SND);
                     }
                     // The timeout comes from the link configuration element. This means only modes
                     // that have such an element ever time out.
@@ -1929,7 +1929,7 @@ namespace omc.src
                                 }
                                 // The disconnect is not done here. It sets the flag that the send
                                 // thread services on its next pass, within about 100 ms.
-                                this.mCsdDailPhoneNumberFlag = true;
+                                this.mCsdHangupRequested = true;
                                 break;
 
                             case TreeNodeType.BST:
@@ -2244,12 +2244,12 @@ namespace omc.src
                 if (this.mSendThreadComponentRunning == true)
                 {
                     this.mSendThreadComponentRunning = false;
-                    this.mSendThreadComponentId.Abort();
+                    this.mSendThread.Abort();
                 }
                 if (this.mSoundThreadComponentRunning == true)
                 {
                     this.mSoundThreadComponentRunning = false;
-                    this.mSoundThreadComponentId.Abort();
+                    this.mSoundThread.Abort();
                 }
                 if (this.communicateBase.IsCommunicateBaseStart == true)
                 {
