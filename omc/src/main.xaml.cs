@@ -463,7 +463,7 @@ namespace omc.src
                             }
                             // Tree lookups use kind 2 for BTS nodes and kind 1 for area nodes. The
                             // display name in the tree is kept in step with the edited record.
-                            Tree tree = Database.GetTreeByID(2, bts.ID);
+                            Tree tree = Database.GetTreeByID((int)TreeNodeType.BST, bts.ID);
                             if (tree == null)
                             {
                                 MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -496,7 +496,7 @@ namespace omc.src
                             Area area = dgArea.DataGridAreaToArea();
                             area.AreaID = ee.AreaCode;
                             area.AreaName = ee.AreaName;
-                            Tree tree = Database.GetTreeByID(1, area.ID);
+                            Tree tree = Database.GetTreeByID((int)TreeNodeType.Area, area.ID);
                             tree.DispName = ee.AreaName;
                             if (Database.UpdateArea(area) && Database.UpdateTreeElement(tree))
                             {
@@ -1549,7 +1549,7 @@ namespace omc.src
                                     MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
                                     return;
                                 }
-                                Tree tree = Database.GetTreeByID(2, bts.ID);
+                                Tree tree = Database.GetTreeByID((int)TreeNodeType.BST, bts.ID);
                                 if (tree == null)
                                 {
                                     MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -1577,7 +1577,7 @@ namespace omc.src
                                 Area area = dgArea.DataGridAreaToArea();
                                 area.AreaID = ee.AreaCode;
                                 area.AreaName = ee.AreaName;
-                                Tree tree = Database.GetTreeByID(1, area.ID);
+                                Tree tree = Database.GetTreeByID((int)TreeNodeType.Area, area.ID);
                                 tree.DispName = ee.AreaName;
                                 if (Database.UpdateArea(area) && Database.UpdateTreeElement(tree))
                                 {
@@ -1859,9 +1859,9 @@ namespace omc.src
                         switch (e.NodeType)
                         {
                             case TreeNodeType.Site:
-                                // Dialling is allowed only for sites whose CommMode is 0x02. The
+                                // Dialling is allowed only for sites whose CommMode is CSD. The
                                 // same test guards Disconnect.
-                                if (this.mCurrentSite.CommMode != 0x02)
+                                if (this.mCurrentSite.CommMode != (byte)CommunicateMode.CSD)
                                 {
                                     MessageBox.Show(
                                     "The site communicate mode no support connect,please select site node in tree view", "Prompt ...",
@@ -1919,7 +1919,7 @@ namespace omc.src
                         switch (e.NodeType)
                         {
                             case TreeNodeType.Site:
-                                if (this.mCurrentSite.CommMode != 0x02)
+                                if (this.mCurrentSite.CommMode != (byte)CommunicateMode.CSD)
                                 {
                                     MessageBox.Show(
                                     "The site communicate mode no support connect,please select site node in tree view", "Prompt ...",
@@ -1993,7 +1993,7 @@ namespace omc.src
                                     MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
                                     return;
                                 }
-                                Tree tree = Database.GetTreeByID(2, bts.ID);
+                                Tree tree = Database.GetTreeByID((int)TreeNodeType.BST, bts.ID);
                                 if (tree == null)
                                 {
                                     MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -2021,7 +2021,7 @@ namespace omc.src
                                 Area area = dgArea.DataGridAreaToArea();
                                 area.AreaID = ee.AreaCode;
                                 area.AreaName = ee.AreaName;
-                                Tree tree = Database.GetTreeByID(1, area.ID);
+                                Tree tree = Database.GetTreeByID((int)TreeNodeType.Area, area.ID);
                                 tree.DispName = ee.AreaName;
                                 if (Database.UpdateArea(area) && Database.UpdateTreeElement(tree))
                                 {
