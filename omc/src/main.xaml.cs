@@ -98,14 +98,14 @@ namespace omc.src
         #endregion
 
         #region 声音子线程
-        private System.Threading.Thread mSendThread = null;
+        private Thread mSendThread = null;
         private bool mSendThreadComponentRunning = false;
         private SendQueueCollection mSendQueueCollection = new SendQueueCollection();
         #endregion
 
         #region 告警、警告响铃文件名队列集合
         private SoundPathfileCollection mSoundPathfileCollection = new SoundPathfileCollection();
-        private System.Threading.Thread mSoundThread = null;
+        private Thread mSoundThread = null;
         private bool mSoundThreadComponentRunning = false;
         #endregion
 
@@ -151,7 +151,7 @@ namespace omc.src
         {
             this.mSoundPathfileCollection.Clear();
             this.mSoundThreadComponentRunning = true;
-            this.mSoundThread = new System.Threading.Thread(OnSoundThreadComponentRoutine);
+            this.mSoundThread = new Thread(OnSoundThreadComponentRoutine);
             this.mSoundThread.Start();
         }
 
@@ -192,7 +192,7 @@ namespace omc.src
                 {
                     // The collection itself is the lock object, and lockedCollection keeps the exact
                     // instance that was entered so Exit releases that same object.
-                    System.Threading.Monitor.Enter(lockedCollection = this.mSoundPathfileCollection, ref lockTaken);
+                    Monitor.Enter(lockedCollection = this.mSoundPathfileCollection, ref lockTaken);
 
                     if (0 < this.mSoundPathfileCollection.Count)
                     {
@@ -213,7 +213,7 @@ namespace omc.src
                 finally
                 {
                     if (lockTaken == true)
-                        System.Threading.Monitor.Exit(lockedCollection);
+                        Monitor.Exit(lockedCollection);
                 }
 
                 Thread.Sleep(100);
@@ -227,7 +227,7 @@ namespace omc.src
         {
             this.mSendQueueCollection.Clear();
             this.mSendThreadComponentRunning = true;
-            this.mSendThread = new System.Threading.Thread(OnSendThreadComponentRoutine);
+            this.mSendThread = new Thread(OnSendThreadComponentRoutine);
             this.mSendThread.Start();
         }
 
@@ -249,7 +249,7 @@ namespace omc.src
 
                 try
                 {
-                    System.Threading.Monitor.Enter(lockedQueue = this.mSendQueueCollection, ref lockTaken);
+                    Monitor.Enter(lockedQueue = this.mSendQueueCollection, ref lockTaken);
 
                     // Timed-out entries are only collected here and removed in the second loop.
                     // Removing them inside this foreach would change the collection while it is
@@ -292,7 +292,7 @@ namespace omc.src
                 finally
                 {
                     if (lockTaken == true)
-                        System.Threading.Monitor.Exit(lockedQueue);
+                        Monitor.Exit(lockedQueue);
                 }
 
                 // The hangup request comes from three places: the Disconnect menu, a NO CARRIER
@@ -355,19 +355,19 @@ namespace omc.src
             {
                 this.botStatusBar.MajorAlarmEventHandler += new EventHandler((s, e) =>
                 {
-                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.majorAlarmCollection, string.Format("Major Dialog", 0));
+                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.majorAlarmCollection, "Major Dialog");
                     dialog.ShowDialog();
                 });
 
                 this.botStatusBar.MinorAlarmEventHandler += new EventHandler((s, e) =>
                 {
-                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.minorAlarmCollection, string.Format("Minor Dialog", 0));
+                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.minorAlarmCollection, "Minor Dialog");
                     dialog.ShowDialog();
                 });
 
                 this.botStatusBar.WringAlarmEventHandler += new EventHandler((s, e) =>
                 {
-                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.warningAlarmCollection, string.Format("Warning Dialog", 0));
+                    MajorAlarmDialog dialog = new MajorAlarmDialog(this.warningAlarmCollection, "Warning Dialog");
                     dialog.ShowDialog();
                 });
 
@@ -1073,7 +1073,7 @@ namespace omc.src
             {
                 // CSD is exempt because its serial port is opened per site by Connect, not when
                 // the interface is started.
-                if (communicateBase.IsCommunicateBaseStart == false && this.mCurrentSite.CommMode != (byte)nms_comm_lib.CommunicateMode.CSD)
+                if (communicateBase.IsCommunicateBaseStart == false && this.mCurrentSite.CommMode != (byte)CommunicateMode.CSD)
                 {
                     MessageBox.Show(
                     "The communicate interface not open,please open try again", "Prompt ...",
@@ -1442,7 +1442,7 @@ namespace omc.src
                 {
                     // The selected tree row is copied even when the node type is unknown, so
                     // mCurrentTree always follows the selection.
-                    Tree node = dbBusiness.GetCurrentSelectTreeById(e.Id); ;
+                    Tree node = dbBusiness.GetCurrentSelectTreeById(e.Id);
                     if (node != null)
                         this.mCurrentTree.Copy(node);
 
@@ -1909,7 +1909,7 @@ namespace omc.src
                     }
                 });
 
-                this.siteTreeView.TreeViewDisconnect_ClickHandler += new nms_usercontrol_libs.src.TreeViewRequestProcessHandler(
+                this.siteTreeView.TreeViewDisconnect_ClickHandler += new TreeViewRequestProcessHandler(
                 (s, e) =>
                 {
                     try
@@ -1947,7 +1947,7 @@ namespace omc.src
                     }
                 });
 
-                this.siteTreeView.TreeViewProperties_ClickHandler += new nms_usercontrol_libs.src.TreeViewRequestProcessHandler(
+                this.siteTreeView.TreeViewProperties_ClickHandler += new TreeViewRequestProcessHandler(
                 (s, e) =>
                 {
                     switch (e.NodeType)
@@ -2044,23 +2044,23 @@ namespace omc.src
                     switch (e.NodeType)
                     {
                         case TreeNodeType.Site:
-                            byte bType = 0x00;;
+                            byte bType = 0x00;
 
                             switch ((CommunicateMode)this.mCurrentSite.CommMode)
                             {
-                                case nms_comm_lib.CommunicateMode.CSD: bType = (byte)CmccLib.Cmcc.CmccSocketType.Socket9600; break;
-                                case CommunicateMode.GPRS: bType = (byte)CmccLib.Cmcc.CmccSocketType.Tcp; break;
-                                case CommunicateMode.KZG: bType = (byte)CmccLib.Cmcc.CmccSocketType.Socket9600; break;
-                                case CommunicateMode.SMS: bType = (byte)CmccLib.Cmcc.CmccSocketType.Sms; break;
-                                case CommunicateMode.TCP: bType = (byte)CmccLib.Cmcc.CmccSocketType.Tcp; break;
-                                case CommunicateMode.UDP: bType = (byte)CmccLib.Cmcc.CmccSocketType.Udp; break;
-                                case CommunicateMode.WebService: bType = (byte)CmccLib.Cmcc.CmccSocketType.Tcp; break;
-                                default: bType = (byte)CmccLib.Cmcc.CmccSocketType.Socket9600; break;
+                                case CommunicateMode.CSD: bType = (byte)CmccSocketType.Socket9600; break;
+                                case CommunicateMode.GPRS: bType = (byte)CmccSocketType.Tcp; break;
+                                case CommunicateMode.KZG: bType = (byte)CmccSocketType.Socket9600; break;
+                                case CommunicateMode.SMS: bType = (byte)CmccSocketType.Sms; break;
+                                case CommunicateMode.TCP: bType = (byte)CmccSocketType.Tcp; break;
+                                case CommunicateMode.UDP: bType = (byte)CmccSocketType.Udp; break;
+                                case CommunicateMode.WebService: bType = (byte)CmccSocketType.Tcp; break;
+                                default: bType = (byte)CmccSocketType.Socket9600; break;
                             }
 
-                            CmccLib.Cmcc.APLayer ap;
-                            CmccLib.Cmcc.NPLayer np;
-                            CmccLib.Cmcc.MapLayer map;
+                            APLayer ap;
+                            NPLayer np;
+                            MapLayer map;
 
                             // The grid's moid list is cleared before the first page is requested,
                             // so pages from the reply are appended to an empty list.
@@ -2121,7 +2121,7 @@ namespace omc.src
         {
             try
             {
-                this.RepeaterParaDataGridTab.DataGridRequestProcessCompleted += new nms_usercontrol_libs.src.DataGridRequestProcessHandler((s, e) =>
+                this.RepeaterParaDataGridTab.DataGridRequestProcessCompleted += new DataGridRequestProcessHandler((s, e) =>
                 {
                     try
                     {
@@ -2539,7 +2539,7 @@ namespace omc.src
                 string sWarningText = parser.ReadValue("AlarmSound", "WarningAlarm", "Warning.wav");
                 // Sound is on only when the stored value is exactly "True". A missing key falls
                 // back to "True".
-                bool isOpenSound = (parser.ReadValue("AlarmSelect", "IsOpenSound", "True") == "True") ? true : false;
+                bool isOpenSound = (parser.ReadValue("AlarmSelect", "IsOpenSound", "True") == "True");
 
                 SystemParametersArgs element = new SystemParametersArgs(isOpenSound, sMajorText, sMinorText, sWarningText);
                 this.mCurrentSystemParameters.Copy(element);
@@ -2649,7 +2649,7 @@ namespace omc.src
         {
             try
             {
-                if(System.IO.File.Exists("help.pdf") == false)
+                if(File.Exists("help.pdf") == false)
                 {
                     MessageBox.Show("The help.pdf not found", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
