@@ -14,15 +14,15 @@ namespace omc.src
         /// properties.
         /// </summary>
         bool _isStartCSD = false;
-        int _isStartCount = 0;
+        int _idleCount = 0;
 
-        public event EventHandler CsdDailEnevtHandler;
+        public event EventHandler CsdDailEventHandler;
 
         public CsdDailDialog()
         {
             InitializeComponent();
 
-            _isStartCount = 0;
+            _idleCount = 0;
             _isStartCSD = false;
         }
 
@@ -31,10 +31,10 @@ namespace omc.src
             get { return _isStartCSD; }
             set { _isStartCSD = value; }
         }
-        public int IsStartCount
+        public int IdleCount
         {
-            get { return _isStartCount; }
-            set { _isStartCount = value; }
+            get { return _idleCount; }
+            set { _idleCount = value; }
         }
 
         public void SetCsdDailPhoneNumber(string phone)
@@ -61,9 +61,9 @@ namespace omc.src
         /// </summary>
         private void btnCancel_ClickHandler(object sender, RoutedEventArgs e)
         {
-            if (CsdDailEnevtHandler!=null)
+            if (CsdDailEventHandler!=null)
             {
-                CsdDailEnevtHandler(this, new EventArgs());
+                CsdDailEventHandler(this, new EventArgs());
             }
             // The window is collapsed rather than closed, so the same instance can be shown again
             // (Connect shows it when it is Collapsed) and updated through the setters.

@@ -131,7 +131,7 @@ namespace omc.src
 
             // Raised by the CSD dial dialog. It re-enables Connect in the tree menu and releases
             // the CSD serial port of the current site.
-            this.mCsdDailDialog.CsdDailEnevtHandler += new EventHandler((s, e) =>
+            this.mCsdDailDialog.CsdDailEventHandler += new EventHandler((s, e) =>
             {
                 this.TreeViewContentMenuConnect(true);
                 this.communicateBase.DisponseCsdServer(this.mCurrentSite.SiteId, this.mCurrentSite.SubId);
@@ -322,14 +322,14 @@ namespace omc.src
 
                 if (this.mCsdDailDialog.IsStartCSD == true)
                 {
-                    // IsStartCount goes up once per pass of this loop, and each pass sleeps about
+                    // IdleCount goes up once per pass of this loop, and each pass sleeps about
                     // 100 ms, so 2400 passes is roughly 240 s of CSD idle time. Receiving data and
                     // sending data both reset it to 0, so only a silent link reaches the limit and
                     // is hung up.
-                    if (this.mCsdDailDialog.IsStartCount++ >= 2400)
+                    if (this.mCsdDailDialog.IdleCount++ >= 2400)
                     {
                         this.mCsdHangupRequested = true;
-                        this.mCsdDailDialog.IsStartCount = 0;
+                        this.mCsdDailDialog.IdleCount = 0;
                         this.mCsdDailDialog.IsStartCSD = false;
                     }
                 }
@@ -576,7 +576,7 @@ namespace omc.src
                         break;
 
                     case CsdEnumStep.NoCarrier:
-                        this.mCsdDailDialog.IsStartCount = 0;
+                        this.mCsdDailDialog.IdleCount = 0;
                         this.mCsdDailDialog.IsStartCSD = false;
                         this.TreeViewContentMenuConnect(true);
                         this.mCsdDailDialog.SetCsdResult("No Carrier");
@@ -586,7 +586,7 @@ namespace omc.src
                         break;
 
                     case CsdEnumStep.Hangup:
-                        this.mCsdDailDialog.IsStartCount = 0;
+                        this.mCsdDailDialog.IdleCount = 0;
                         this.mCsdDailDialog.IsStartCSD = false;
                         this.TreeViewContentMenuConnect(true);
                         this.mCsdDailDialog.SetCsdResult("Hangup");
@@ -599,7 +599,7 @@ namespace omc.src
                         break;
 
                     case CsdEnumStep.Connect:
-                        this.mCsdDailDialog.IsStartCount = 0;
+                        this.mCsdDailDialog.IdleCount = 0;
                         this.mCsdDailDialog.IsStartCSD = true;
                         this.TreeViewContentMenuConnect(false);
                         this.mCsdDailDialog.SetCsdResult("Connect");
@@ -608,7 +608,7 @@ namespace omc.src
                         break;
 
                     case CsdEnumStep.DailFail:
-                        this.mCsdDailDialog.IsStartCount = 0;
+                        this.mCsdDailDialog.IdleCount = 0;
                         this.mCsdDailDialog.IsStartCSD = false;
                         this.mCsdDailDialog.SetCsdResult("No Carrier");
                         break;
@@ -658,7 +658,7 @@ namespace omc.src
                 {
                     // Any CSD traffic counts as activity and restarts the idle count used by the
                     // send thread.
-                    this.mCsdDailDialog.IsStartCount = 0;
+                    this.mCsdDailDialog.IdleCount = 0;
                     string strCsd = Encoding.ASCII.GetString(e.Data);
                     // NO CARRIER is matched in any letter case. It ends the call by asking the
                     // send thread to release the port.
@@ -1090,7 +1090,7 @@ namespace omc.src
                 {
                     case CommunicateMode.CSD:
                         // Sending counts as CSD activity and restarts the idle count.
-                        this.mCsdDailDialog.IsStartCount = 0;
+                        this.mCsdDailDialog.IdleCount = 0;
                         modeXmlElementEx = this.GetXmlElementEx(XmlType.CsdElement, this.mCurrentSite.CommName);
                         sent = communicateBase.SendToCsd(data, this.mCurrentSite.SiteId, this.mCurrentSite.SubId);
                         break;
