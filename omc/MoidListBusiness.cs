@@ -12,7 +12,7 @@ namespace omc
         private ushort _moidType = 3;
         private byte _total;
         private byte _index;
-        private bool _isHasBusiness;
+        private bool _isDeviceTypePending;
 
         public ushort MoidList
         {
@@ -39,7 +39,7 @@ namespace omc
             get { return _index; }
             set { _index = value; }
         }
-        public bool IsHas
+        public bool HasMorePages
         {
             get
             {
@@ -49,10 +49,10 @@ namespace omc
             }
         }
 
-        public bool IsHasBusiness
+        public bool IsDeviceTypePending
         {
-            get { return _isHasBusiness; }
-            set { _isHasBusiness = value; }
+            get { return _isDeviceTypePending; }
+            set { _isDeviceTypePending = value; }
         }
         public MoidListBusiness()
         {

@@ -939,7 +939,7 @@ namespace omc.src
                         // While more pages remain, the next page index is requested with packetId
                         // + 1. For example, total 3 with index 1 asks for index 2. After the last
                         // page the device type is queried instead.
-                        if (this.moidListBusiness.IsHas)
+                        if (this.moidListBusiness.HasMorePages)
                         {
                             index++;
                             np.packetId++;
@@ -962,19 +962,19 @@ namespace omc.src
                             if (typeData != null)
                             {
                                 this.SendTo(typeData, np.packetId);
-                                // IsHasBusiness marks the device-type query as outstanding. Only
+                                // IsDeviceTypePending marks the device-type query as outstanding. Only
                                 // the reply below, while the flag is set, stores DeviceType and
                                 // clears it.
-                                this.moidListBusiness.IsHasBusiness = true;
+                                this.moidListBusiness.IsDeviceTypePending = true;
                             }
                         }
                         return;
                     }
 
-                    if (map.objects.Length == 1 && this.moidListBusiness.MoidType == firstObject.Moid && this.moidListBusiness.IsHasBusiness)
+                    if (map.objects.Length == 1 && this.moidListBusiness.MoidType == firstObject.Moid && this.moidListBusiness.IsDeviceTypePending)
                     {
                         this.mCurrentSite.DeviceType = firstObject.Data[0];
-                        this.moidListBusiness.IsHasBusiness = false;
+                        this.moidListBusiness.IsDeviceTypePending = false;
                         MessageBox.Show("Get moid list successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         return;
                     }
