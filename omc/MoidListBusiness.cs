@@ -45,7 +45,7 @@ namespace omc
             {
                 // True while pages remain. For example, Total 5 and Index 3 gives true, and Index
                 // 5 gives false. Both at zero gives false.
-                return _total > _index? true: false;
+                return _total > _index;
             }
         }
 
