@@ -1,10 +1,7 @@
-using System.Windows.Controls;
-
-
 namespace omc
 {
     /// <summary>
     /// Carries a single Alarm record to a handler.
     /// </summary>
-    public delegate void AlarmDataGridBusinessHandler(nms_database_lib.Alarm alrm);
+    public delegate void AlarmDataGridBusinessHandler(nms_database_lib.Alarm alarm);
 }
