@@ -49,12 +49,12 @@ namespace omc.src
                     // There is one slot per network type, so a second entry of the same type
                     // overwrites the first. Entries loaded from the file start out checked.
                     case XmlType.NET_DRV_LOCALUDP:
-                        LanConfigEventArgs arg2 = new LanConfigEventArgs(element.IPAddress, element.Port, element.Timeout, true);
-                        udpLanParameters.SetLanParametersName("UDP/RJ45", arg2);
+                        LanConfigEventArgs udpArgs = new LanConfigEventArgs(element.IPAddress, element.Port, element.Timeout, true);
+                        udpLanParameters.SetLanParametersName("UDP/RJ45", udpArgs);
                         break;
                     case XmlType.NET_DRV_CLIENTTCP:
-                        LanConfigEventArgs arg3 = new LanConfigEventArgs(element.IPAddress, element.Port, element.Timeout, true);
-                        tcpLanParameters.SetLanParametersName("TCP/GPRS", arg3);
+                        LanConfigEventArgs tcpArgs = new LanConfigEventArgs(element.IPAddress, element.Port, element.Timeout, true);
+                        tcpLanParameters.SetLanParametersName("TCP/GPRS", tcpArgs);
                         break;
                     case XmlType.COM_DRV_RS232:
                     case XmlType.COM_DRV_SMS:
@@ -147,18 +147,18 @@ namespace omc.src
                 // A new collection is built from the controls, so the saved file holds only
                 // checked entries, and unchecked ones disappear from it.
                 XmlElementCollection collection = new XmlElementCollection();
-                LanConfigEventArgs args1 = this.tcpLanParameters.LanConfigParameters;
+                LanConfigEventArgs tcpArgs = this.tcpLanParameters.LanConfigParameters;
                 // Entries are written in this order: TCP, UDP, then serial slots 1 to 6. Loading
                 // fills serial slots in file order, so if slot 1 is unchecked and slot 2 is
                 // checked, that entry reappears in slot 1.
-                if (args1.Checked)
+                if (tcpArgs.Checked)
                 {
-                    collection.CreateGenericXmlData(args1.IPAddress, args1.Port, args1.Timeout, XmlType.NET_DRV_CLIENTTCP);
+                    collection.CreateGenericXmlData(tcpArgs.IPAddress, tcpArgs.Port, tcpArgs.Timeout, XmlType.NET_DRV_CLIENTTCP);
                 }
-                LanConfigEventArgs args2 = this.udpLanParameters.LanConfigParameters;
-                if (args2.Checked)
+                LanConfigEventArgs udpArgs = this.udpLanParameters.LanConfigParameters;
+                if (udpArgs.Checked)
                 {
-                    collection.CreateGenericXmlData(args2.IPAddress, args2.Port, args2.Timeout, XmlType.NET_DRV_LOCALUDP);
+                    collection.CreateGenericXmlData(udpArgs.IPAddress, udpArgs.Port, udpArgs.Timeout, XmlType.NET_DRV_LOCALUDP);
                 }
                 ComConfigEventArgs configArgs1 = this.comParameter1.ComConfigParameters;
                 if (configArgs1.Checked)
