@@ -43,8 +43,7 @@ namespace omc.src
             tcpLanParameters.SetLanParametersName("TCP/GPRS", new LanConfigEventArgs());
             foreach (XmlElemetEx element in collection)
             { 
-                XmlType type = element.Type;
-                switch (type)
+                switch (element.Type)
                 {                  
                     // There is one slot per network type, so a second entry of the same type
                     // overwrites the first. Entries loaded from the file start out checked.
@@ -65,13 +64,13 @@ namespace omc.src
                         switch (element.Type)
                         {
                             case XmlType.COM_DRV_RS232:
-                                strMode = string.Format("RS232");
+                                strMode = "RS232";
                                 break;
                             case XmlType.COM_DRV_SMS:
-                                strMode = string.Format("Short Message");
+                                strMode = "Short Message";
                                 break;
                             case XmlType.COM_DRV_CSD:
-                                strMode = string.Format("CSD");
+                                strMode = "CSD";
                                 break;
                         }
                         ComConfigEventArgs comArg = new ComConfigEventArgs(element.CommName, element.Baudrate, element.Timeout,strMode, true);
@@ -120,15 +119,15 @@ namespace omc.src
             // Unknown or empty names return InvalidXmlElement, which the caller still writes to
             // the file.
             XmlType type = XmlType.InvalidXmlElement;
-            if (strName == string.Format("RS232"))
+            if (strName == "RS232")
             {
                 type = XmlType.COM_DRV_RS232;
             }
-            else if (strName == string.Format("Short Message"))
+            else if (strName == "Short Message")
             {
                 type = XmlType.COM_DRV_SMS;
             }
-            else if (strName == string.Format("CSD"))
+            else if (strName == "CSD")
             {
                 type = XmlType.COM_DRV_CSD;
             }
