@@ -16,33 +16,31 @@ namespace omc.src
             switch (type)
             {
                 case MessageType.Valid:
-                    // The format strings have no placeholders, so the extra argument is ignored
-                    // and the literal is returned unchanged.
-                    returnValue = string.Format("Valid", "");
+                    returnValue = "Valid";
                     break;
                 case MessageType.Major:
-                    returnValue = string.Format("Major", "");
+                    returnValue = "Major";
                     break;
                 case MessageType.Minor:
-                    returnValue = string.Format("Minor", "");
+                    returnValue = "Minor";
                     break;
                 case MessageType.Error:
-                    returnValue = string.Format("Error", "");
+                    returnValue = "Error";
                     break;
                 case MessageType.Alarm:
-                    returnValue = string.Format("Alarm", "");
+                    returnValue = "Alarm";
                     break;
                 case MessageType.Information:
-                    returnValue = string.Format("Information", "");
+                    returnValue = "Information";
                     break;
                 case MessageType.Clear:
-                    returnValue = string.Format("Clear", "");
+                    returnValue = "Clear";
                     break;
                 case MessageType.Send:
-                    returnValue = string.Format("Send", "");
+                    returnValue = "Send";
                     break;
                 case MessageType.Receive:
-                    returnValue = string.Format("Receive", "");
+                    returnValue = "Receive";
                     break;
             }
             return returnValue;
