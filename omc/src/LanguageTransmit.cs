@@ -2,12 +2,11 @@ using nms_usercontrol_libs.src;
 namespace omc.src
 {
     /// <summary>
-    /// Maps a MessageType to the label shown for it; despite the method name, every label produced
-    /// here is English.
+    /// Maps a MessageType to the English label shown for it.
     /// </summary>
     public class LanguageTransmit
     {
-        public static string GetLanguageChinese(MessageType type)
+        public static string GetMessageTypeLabel(MessageType type)
         {
             // Starts empty so any MessageType value without a case below yields an empty label
             // rather than null.
