@@ -101,10 +101,9 @@ namespace omc.src
                 {
                     if (element != null)
                     {
-                        int id = Convert.ToInt32(element.ID);
                         // The level is passed empty because the element keeps only the icon path,
                         // not the level text.
-                        Alarm alarm = new Alarm(id, element.SiteId, element.SubId, element.SiteName, element.AlarmName, "", element.AlarmArea, element.AlarmDetail, element.AlarmTime);
+                        Alarm alarm = new Alarm(element.ID, element.SiteId, element.SubId, element.SiteName, element.AlarmName, "", element.AlarmArea, element.AlarmDetail, element.AlarmTime);
                         // The result of the delete is not checked, and the row leaves the view
                         // either way.
                         Database.DeleteAlarm(alarm);
@@ -128,12 +127,10 @@ namespace omc.src
                 saveFileDialog.FilterIndex = 0;
                 saveFileDialog.RestoreDirectory = true;
 
-                bool bsuccess = false;
                 // Cancelling the dialog yields false and ends the export.
-                bsuccess = ((bool)saveFileDialog.ShowDialog());
+                bool bsuccess = (bool)saveFileDialog.ShowDialog();
                 if (bsuccess)
                 {
-                    bsuccess = true;
                     ExportExcel export = new ExportExcel(saveFileDialog.FileName);
 
                     // The export always covers every stored alarm, not the current page or search
