@@ -63,7 +63,7 @@ namespace omc.src
 
             foreach (Parameter para in paraLogList)
             {
-                this.parasHistoryCollection.CreateGenericAlarmHistoryData(
+                this.parasHistoryCollection.CreateGenericParameterHistoryData(
                     para.ID,
                     para.SiteId,
                     para.SubId,
@@ -179,11 +179,11 @@ namespace omc.src
         public ParasHistoryCollection()
         {
         }
-        public void CreateGenericAlarmHistoryData(ParameterInformationElement element)
+        public void CreateGenericParameterHistoryData(ParameterInformationElement element)
         {
             this.Add(element);
         }
-        public void CreateGenericAlarmHistoryData(int id, string siteId, 
+        public void CreateGenericParameterHistoryData(int id, string siteId, 
                                                        string subId, 
                                                        string rptName, 
                                                        string paraName, 
