@@ -127,7 +127,7 @@ namespace omc.src
             this.InitializeCommunicateComponent();
             this.InitializeStatusBarComponent();
             this.CurSiteInfoComponentInitialize();
-            this.ReadInitializeSystemParametersFormINI();
+            this.ReadInitializeSystemParametersFromINI();
 
             // Raised by the CSD dial dialog. It re-enables Connect in the tree menu and releases
             // the CSD serial port of the current site.
@@ -1044,15 +1044,15 @@ namespace omc.src
             try
             {
                 string strValue = string.Empty;
-                foreach (byte bit in data)
+                foreach (byte dataByte in data)
                 {
-                    if (bit == 0x7E || bit == 0x21)
+                    if (dataByte == 0x7E || dataByte == 0x21)
                     {
-                        strValue += string.Format("{0}", (char)bit);
+                        strValue += string.Format("{0}", (char)dataByte);
                     }
                     else
                     {
-                        strValue += string.Format("{0:X2}", bit);
+                        strValue += string.Format("{0:X2}", dataByte);
                     }
                 }
                 this.LogAsciiComponentProcess(type, strValue);
@@ -2529,7 +2529,7 @@ namespace omc.src
             }
         }
 
-        private void ReadInitializeSystemParametersFormINI()
+        private void ReadInitializeSystemParametersFromINI()
         {
             try
             {
