@@ -11,7 +11,7 @@ namespace omc.src
             this.Add(pathname);
         }
 
-        public void Addtion(string pathname)
+        public void Addition(string pathname)
         {
             this.Add(pathname);
         }
