@@ -97,7 +97,7 @@ namespace omc.src
         private CsdDailDialog mCsdDailDialog = new CsdDailDialog();
         #endregion
 
-        #region 声音子线程
+        #region 发送子线程
         private Thread mSendThread = null;
         private bool mSendThreadComponentRunning = false;
         private SendQueueCollection mSendQueueCollection = new SendQueueCollection();
@@ -141,7 +141,7 @@ namespace omc.src
             this.InitializeSendThreadComponent();
         }
 
-        #region 498 private
+        #region private
 
         /// <summary>
         /// Started only when the communication interface is opened, and stopped when it is closed,
@@ -558,7 +558,7 @@ namespace omc.src
 
         #endregion
 
-        #region 498 protected
+        #region protected
 
         /// <summary>
         /// CSD dial progress from the modem. Connect starts idle counting and disables Connect in
@@ -2115,7 +2115,7 @@ namespace omc.src
 
         #endregion
 
-        #region 698 private
+        #region private
 
         private void InitializeDataGridComponent()
         {
@@ -2228,7 +2228,7 @@ namespace omc.src
 
         #endregion
 
-        #region 698 protected
+        #region protected
 
         /// <summary>
         /// Confirms the exit first. Then it stops the send and sound threads and the links before
