@@ -659,10 +659,9 @@ namespace omc.src
                     // Any CSD traffic counts as activity and restarts the idle count used by the
                     // send thread.
                     this.mCsdDailDialog.IdleCount = 0;
-                    string strCsd = Encoding.ASCII.GetString(e.Data);
                     // NO CARRIER is matched in any letter case. It ends the call by asking the
                     // send thread to release the port.
-                    if (strCsd.ToUpper().IndexOf("NO CARRIER") >= 0)
+                    if (strText.ToUpper().IndexOf("NO CARRIER") >= 0)
                     {
                         this.mCsdHangupRequested = true;
                         this.mCsdDailDialog.IsStartCSD = false;
@@ -672,15 +671,14 @@ namespace omc.src
                 string strPhone = string.Empty;
                 if (e.Mode == CommunicateMode.SMS)
                 {
-                    string strSms = Encoding.ASCII.GetString(e.Data);
-                    if (strSms.Contains("+CMT:"))
+                    if (strText.Contains("+CMT:"))
                     {
                         // The sender number is taken between the first and last double quote
                         // before the first comma. For example, in `+CMT: "N",,"t"` the header is
                         // `+CMT: "N"`, the quotes sit at 6 and 8, and the result is N. A message
                         // with no comma makes IndexOf return -1, and Substring then throws into
                         // the catch below.
-                        string strHead = strSms.Substring(0, strSms.IndexOf(","));
+                        string strHead = strText.Substring(0, strText.IndexOf(","));
                         int start = strHead.IndexOf("\"");
                         int end = strHead.LastIndexOf("\"");
                         // The check start > 0 rejects a header whose quote is at position 0 or
@@ -691,11 +689,11 @@ namespace omc.src
                             e.PhoneText = strPhone;
                         }
                     }
-                    else if (strSms.Contains("+CMGL:"))
+                    else if (strText.Contains("+CMGL:"))
                     {
                         // In a list reply the number is the third comma-separated field, and more
                         // than three fields are required before it is read.
-                        string[] fields = strSms.Split(new char[] { ',' });
+                        string[] fields = strText.Split(new char[] { ',' });
                         if (fields.Length > 3)
                         {
                             string strField = fields[2];
@@ -708,7 +706,7 @@ namespace omc.src
                             }
                         }
                     }
-                    else if (strSms.Contains("OK") || strSms.Contains("ERROR") || strSms.Contains(":"))
+                    else if (strText.Contains("OK") || strText.Contains("ERROR") || strText.Contains(":"))
                     {
                         return;
                     }
