@@ -2435,7 +2435,7 @@ namespace omc.src
             }
         }
 
-        private void TopMenuBSParamters_ClickHandler(object sender, RoutedEventArgs e)
+        private void TopMenuBSParameters_ClickHandler(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -2483,7 +2483,7 @@ namespace omc.src
             }
         }
 
-        private void TopMenuMaintencePerson_ClickHandler(object sender, RoutedEventArgs e)
+        private void TopMenuMaintenancePerson_ClickHandler(object sender, RoutedEventArgs e)
         {
             // Admin rights are decided by the AuthUser text starting with "Admin", and the
             // comparison is case-sensitive.
@@ -2513,7 +2513,7 @@ namespace omc.src
             this.Close();
         }
 
-        private void TopMenuProtocolParamters_ClickHandler(object sender, RoutedEventArgs e)
+        private void TopMenuProtocolParameters_ClickHandler(object sender, RoutedEventArgs e)
         {
             try
             {
