@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Collections.Generic;
 
+using nms_usercontrol_libs.src;
 
 namespace omc.src
 {
@@ -14,7 +15,7 @@ namespace omc.src
         /// The test buttons do nothing unless a handler is attached. Each sends one request element
         /// built from the same tag, length 1, with a different one-byte value.
         /// </summary>
-        public event nms_usercontrol_libs.src.DataGridRequestProcessHandler DataGridRequestProcessCompleted;
+        public event DataGridRequestProcessHandler DataGridRequestProcessCompleted;
         public DebugToolsDialog()
         {
             InitializeComponent();
@@ -26,15 +27,15 @@ namespace omc.src
             {
                 if (this.DataGridRequestProcessCompleted != null)
                 {
-                    List<nms_usercontrol_libs.src.DataGridElement> elements = new List<nms_usercontrol_libs.src.DataGridElement>();
+                    List<DataGridElement> elements = new List<DataGridElement>();
                     // The byte value 2 selects the station-opening test.
-                    elements.Add(new nms_usercontrol_libs.src.DataGridElement((ushort)nms_usercontrol_libs.src.DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 2 }));
-                    this.DataGridRequestProcessCompleted(this, new nms_usercontrol_libs.src.DataGridEventArgs(elements,nms_usercontrol_libs.src.DataGridCommand.DataGridRequest));
+                    elements.Add(new DataGridElement((ushort)DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 2 }));
+                    this.DataGridRequestProcessCompleted(this, new DataGridEventArgs(elements,DataGridCommand.DataGridRequest));
                 }
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -44,15 +45,15 @@ namespace omc.src
             {
                 if (this.DataGridRequestProcessCompleted != null)
                 {
-                    List<nms_usercontrol_libs.src.DataGridElement> elements = new List<nms_usercontrol_libs.src.DataGridElement>();
+                    List<DataGridElement> elements = new List<DataGridElement>();
                     // The byte value 5 selects the configuration-report test.
-                    elements.Add(new nms_usercontrol_libs.src.DataGridElement((ushort)nms_usercontrol_libs.src.DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 5 }));
-                    this.DataGridRequestProcessCompleted(this, new nms_usercontrol_libs.src.DataGridEventArgs(elements, nms_usercontrol_libs.src.DataGridCommand.DataGridRequest));
+                    elements.Add(new DataGridElement((ushort)DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 5 }));
+                    this.DataGridRequestProcessCompleted(this, new DataGridEventArgs(elements, DataGridCommand.DataGridRequest));
                 }
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -62,15 +63,15 @@ namespace omc.src
             {
                 if (this.DataGridRequestProcessCompleted != null)
                 {
-                    List<nms_usercontrol_libs.src.DataGridElement> elements = new List<nms_usercontrol_libs.src.DataGridElement>();
+                    List<DataGridElement> elements = new List<DataGridElement>();
                     // The byte value 3 selects the patrol-report test.
-                    elements.Add(new nms_usercontrol_libs.src.DataGridElement((ushort)nms_usercontrol_libs.src.DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 3 }));
-                    this.DataGridRequestProcessCompleted(this, new nms_usercontrol_libs.src.DataGridEventArgs(elements, nms_usercontrol_libs.src.DataGridCommand.DataGridRequest));
+                    elements.Add(new DataGridElement((ushort)DataGridTag.NMSLIB_GET_SYSCONFIG_RESPONSE, 1, new byte[] { 3 }));
+                    this.DataGridRequestProcessCompleted(this, new DataGridEventArgs(elements, DataGridCommand.DataGridRequest));
                 }
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -86,7 +87,7 @@ namespace omc.src
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -98,7 +99,7 @@ namespace omc.src
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex.Message);
+                Console.WriteLine(ex.Message);
             }
         }
     }
