@@ -22,11 +22,11 @@ namespace omc.src
 
     public class ComParametersEventArgs : EventArgs
     {
-        public string ComBpsSatate;
+        public string ComBpsState;
         public string ComPortState;
         public string ComChkState;
-        public string ComDataBitSate;
-        public string ComStopBitSate;
+        public string ComDataBitState;
+        public string ComStopBitState;
 
         public string ComDataWayState;
         public string ComTimeOutState;
