@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using nms_database_lib;
-using System.Windows;
-using System.Windows.Controls;
 
 namespace nms_usercontrol_libs.src
 {
