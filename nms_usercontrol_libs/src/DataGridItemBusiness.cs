@@ -17,8 +17,7 @@ namespace nms_usercontrol_libs.src
         {
             int nFirstPos = strValue.IndexOf("<");
             int nLastPos  = strValue.IndexOf(">");
-            string strEnumName = strValue.Substring(nFirstPos + 1, nLastPos - nFirstPos - 1);
-            return strEnumName;
+            return strValue.Substring(nFirstPos + 1, nLastPos - nFirstPos - 1);
         }
 
         /// <summary>
@@ -272,29 +271,26 @@ namespace nms_usercontrol_libs.src
         public static string DisplayDatetime(byte[] input)
         {
             string output    = string.Empty;
-            byte[] byteValue = input;
-            foreach (byte _byte in byteValue)
+            foreach (byte _byte in input)
             {
                 int intValue      = int.Parse(_byte.ToString(), NumberStyles.Integer);
-                string strValue11 = System.Convert.ToString(intValue, 16).ToUpper();
-                string strValue12 = string.Empty;
+                string hex        = System.Convert.ToString(intValue, 16).ToUpper();
+                string hexPair    = string.Empty;
                 if(intValue < 16)
                 {
-                    strValue12 = string.Format("0{0}", strValue11);
+                    hexPair = string.Format("0{0}", hex);
                 }
                 else
                 {
-                    strValue12 = strValue11; 
+                    hexPair = hex; 
                 }
                 
-                output += strValue12;
+                output += hexPair;
             }
 
-            string strValue2 = string.Format("{0}-{1}-{2} {3}:{4}:{5}", 
+            return string.Format("{0}-{1}-{2} {3}:{4}:{5}", 
                 output.Substring(0, 4),output.Substring(4, 2),output.Substring(6, 2),
                 output.Substring(8, 2), output.Substring(10, 2),output.Substring(12, 2));
-
-            return strValue2;
         }
 
         /// <summary>
@@ -330,12 +326,12 @@ namespace nms_usercontrol_libs.src
             byte[] output = new byte[4];
             int    index  = 0;
             string[] ipArr= strIPv4.Split(new char[]{'.'});
-            byte resultArg= 255;
+            byte octet    = 255;
             foreach (string element in ipArr)
             {
-                if(index < output.Length && byte.TryParse(element.Trim(), out resultArg))
+                if(index < output.Length && byte.TryParse(element.Trim(), out octet))
                 {
-                    output[index] = resultArg;
+                    output[index] = octet;
                     index++;
                 }
             }
@@ -346,9 +342,7 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         private static string GetByteToIP(byte[] input)
         {
-            string strIPv4 = string.Empty;
-            strIPv4 = string.Format("{0}.{1}.{2}.{3}",input[0], input[1],input[2],input[3]);
-            return strIPv4;
+            return string.Format("{0}.{1}.{2}.{3}",input[0], input[1],input[2],input[3]);
         }
 
         /// <summary>
@@ -478,8 +472,8 @@ namespace nms_usercontrol_libs.src
                 case DataType.UCHAR:
                     {
 		                // Needs at least two bytes in data.
-		                Int16 uint16Value = BitConverter.ToInt16(data, 0);
-                        strNewValue = uint16Value.ToString();
+		                Int16 int16Value = BitConverter.ToInt16(data, 0);
+                        strNewValue = int16Value.ToString();
                         strNewValue = strNewValue.Replace("\0", "");
                     }
                     break;
