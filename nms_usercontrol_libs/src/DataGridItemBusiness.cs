@@ -365,7 +365,7 @@ namespace nms_usercontrol_libs.src
                 case DataType.ENUMDATA:
                     {
                         // Only the first byte carries the enum key.
-                        uintValue     = (uint)data[0];
+                        uintValue     = data[0];
                         string strEnumName = DataTypeToEnumName(element.type);
                         enumParser.GetEnumValue(strEnumName, uintValue, out strNewValue);
                     }
@@ -406,13 +406,13 @@ namespace nms_usercontrol_libs.src
                                 // the 2- and 4-byte cases above do.
                                 if(element.enname.IndexOf("VSWR") > 0)
                                 {
-                                    floatValue = (float)data[0];
+                                    floatValue = data[0];
                                     floatValue = floatValue / 10;
                                     strNewValue = floatValue.ToString();
                                 }
                                 else
                                 {
-                                    uintValue = (uint)data[0];
+                                    uintValue = data[0];
                                     strNewValue = uintValue.ToString();   
                                 }
                                 break;
@@ -440,7 +440,7 @@ namespace nms_usercontrol_libs.src
                                 uintValue = BitConverter.ToUInt16(data, 0);
                                 break;
                             case 1:
-                                uintValue = (uint)data[0];
+                                uintValue = data[0];
                                 break;
                         }
                         strNewValue = uintValue.ToString();
@@ -511,18 +511,18 @@ namespace nms_usercontrol_libs.src
                             case 8:
                                 break;
                             case 1:
-                                floatValue = (float)data[0];
+                                floatValue = data[0];
                                 floatValue = floatValue / 10;
                                 // Tenths back to degrees, e.g. 123 gives "12.3".
                                 strNewValue = floatValue.ToString();
                                 break;
                             case 2:
-                                floatValue = (float)BitConverter.ToUInt16(data, 0);
+                                floatValue = BitConverter.ToUInt16(data, 0);
                                 floatValue = floatValue / 10;
                                 strNewValue = floatValue.ToString();
                                 break;
                             case 4:
-                                floatValue = (float)BitConverter.ToUInt32(data, 0);
+                                floatValue = BitConverter.ToUInt32(data, 0);
                                 floatValue = floatValue / 10;
                                 strNewValue = floatValue.ToString();
                                 break;
@@ -539,18 +539,18 @@ namespace nms_usercontrol_libs.src
                             case 8:
                                 break;
                             case 1:
-                                floatValue = (float)data[0];
+                                floatValue = data[0];
                                 floatValue = floatValue / 100;
                                 // Hundredths back to units, e.g. 125 gives "1.25".
                                 strNewValue = floatValue.ToString();
                                 break;
                             case 2:
-                                floatValue = (float)BitConverter.ToUInt16(data, 0);
+                                floatValue = BitConverter.ToUInt16(data, 0);
                                 floatValue = floatValue / 100;
                                 strNewValue = floatValue.ToString();
                                 break;
                             case 4:
-                                floatValue = (float)BitConverter.ToUInt32(data, 0);
+                                floatValue = BitConverter.ToUInt32(data, 0);
                                 floatValue = floatValue / 100;
                                 strNewValue = floatValue.ToString();
                                 break;
