@@ -85,7 +85,7 @@ namespace nms_usercontrol_libs.src
                         Id          = item.ID,                
                         DisplayName = item.DispName,          
                         NodeId      = item.NodeID,            
-                        NodeType    = (int)item.NodeType,          
+                        NodeType    = item.NodeType,          
                     };
 
                     SetTreeViewNodeIcon(newChild);
@@ -152,7 +152,7 @@ namespace nms_usercontrol_libs.src
                         Id          = element.ID,                
                         DisplayName = element.DispName,          
                         NodeId      = element.NodeID,            
-                        NodeType    = (int)element.NodeType,          
+                        NodeType    = element.NodeType,          
                     };
 
                     SetTreeViewNodeIcon(parentNode);
@@ -165,7 +165,7 @@ namespace nms_usercontrol_libs.src
                         {
                             Id          = item.ID,
                             NodeId      = item.NodeID,
-                            NodeType    = (int)item.NodeType,
+                            NodeType    = item.NodeType,
                             DisplayName = item.DispName,
                         };
                         
