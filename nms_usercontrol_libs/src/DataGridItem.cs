@@ -16,7 +16,7 @@ namespace nms_usercontrol_libs.src
         public bool check;
         public int level;
         public int length;
-        public bool readly;
+        public bool readOnly;
         public bool isEdit;
         public ushort moid;
         public string unit;
@@ -41,11 +41,11 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// Both brushes start transparent and Status starts as the text of DataGridCellStatus.None.
         /// </summary>
-        public DataGridItem(int level, int length, bool readly, ushort moid, string unit, string type, string enname, string currentValue)
+        public DataGridItem(int level, int length, bool readOnly, ushort moid, string unit, string type, string enname, string currentValue)
         {
             this.level        = level;
             this.length       = length;
-            this.readly       = readly;
+            this.readOnly     = readOnly;
             this.moid         = moid;
             this.unit         = unit;
             this.type         = type;
@@ -60,11 +60,11 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// Same as the constructor above, plus the dateTime column value.
         /// </summary>
-        public DataGridItem(int level, int length, bool readly, ushort moid, string unit, string type, string enname, string currentValue, string dateTime)
+        public DataGridItem(int level, int length, bool readOnly, ushort moid, string unit, string type, string enname, string currentValue, string dateTime)
         {
             this.level        = level;
             this.length       = length;
-            this.readly       = readly;
+            this.readOnly     = readOnly;
             this.moid         = moid;
             this.unit         = unit;
             this.type         = type;
@@ -85,10 +85,7 @@ namespace nms_usercontrol_libs.src
 
         public string Unit { set { unit = value; OnPropertyChanged("Unit"); } get { return unit; } }
 
-        /// <summary>
-        /// IsReadonly wraps the field readly.
-        /// </summary>
-        public bool IsReadonly { set { readly = value; OnPropertyChanged("IsReadonly"); } get { return readly; } }
+        public bool IsReadonly { set { readOnly = value; OnPropertyChanged("IsReadonly"); } get { return readOnly; } }
 
         public string CurrentValue { set { currentValue = value; OnPropertyChanged("CurrentValue"); } get { return currentValue; } }
 

@@ -19,9 +19,9 @@ namespace nms_usercontrol_libs.src
             this.Add(item);
         }
 
-        public void CreateGenericSiteModelData(int level, int length, bool readly, ushort moid, string unit, string type, string enname, string localValue)
+        public void CreateGenericSiteModelData(int level, int length, bool readOnly, ushort moid, string unit, string type, string enname, string localValue)
         {
-            DataGridItem newItem = new DataGridItem(level, length, readly, moid, unit, type, enname, localValue);
+            DataGridItem newItem = new DataGridItem(level, length, readOnly, moid, unit, type, enname, localValue);
 
             this.Add(newItem);
         }

@@ -742,7 +742,7 @@ namespace nms_usercontrol_libs.src
                     if (item.IsSelected)
                     {
 
-                        if (command == DataGridCommand.Setting && item.readly)
+                        if (command == DataGridCommand.Setting && item.readOnly)
                         {
                             item.BackColor = Brushes.LightGray;
                             item.Status = DataGridCellStatus.None.ToString();
