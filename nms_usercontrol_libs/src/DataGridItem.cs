@@ -122,8 +122,7 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         public object Clone()
         {
-            DataGridItem dataGridItem = (DataGridItem)this.MemberwiseClone();
-            return dataGridItem;
+            return this.MemberwiseClone();
         }
         #endregion
     }
