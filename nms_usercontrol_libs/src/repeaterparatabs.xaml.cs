@@ -159,7 +159,7 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// Linear search by moid; an empty collection gives false.
         /// </summary>
-        private bool FindElementFormCollcation(DataGridCollection collection, ushort moid)
+        private bool FindElementInCollection(DataGridCollection collection, ushort moid)
         {
             foreach (DataGridItem item in collection)
             {
@@ -178,7 +178,7 @@ namespace nms_usercontrol_libs.src
                 {
                     // A moid already on the tab is kept, and the new item is dropped, so repeated
                     // loads do not duplicate rows.
-                    if (!FindElementFormCollcation(rptInfoDataGridCollection, element.moid))
+                    if (!FindElementInCollection(rptInfoDataGridCollection, element.moid))
                     {
                         EnumObjectList enumObject = new EnumObjectList();
                         TypeParser parser = new TypeParser(element.type, enumObject.ToArray());
@@ -210,7 +210,7 @@ namespace nms_usercontrol_libs.src
             {
                 if ((element.moid & 0xF00) == 0x100)
                 {
-                    if (!FindElementFormCollcation(monInfoDataGridCollection, element.moid))
+                    if (!FindElementInCollection(monInfoDataGridCollection, element.moid))
                     {
                         EnumObjectList enumObject = new EnumObjectList();
                         TypeParser parser = new TypeParser(element.type, enumObject.ToArray());
@@ -241,7 +241,7 @@ namespace nms_usercontrol_libs.src
             {
                 if ((element.moid & 0xF00) == 0x400)
                 {
-                    if (!FindElementFormCollcation(rfParamDataGridCollection, element.moid))
+                    if (!FindElementInCollection(rfParamDataGridCollection, element.moid))
                     {
                         EnumObjectList enumObject = new EnumObjectList();
                         TypeParser parser = new TypeParser(element.type, enumObject.ToArray());
@@ -272,7 +272,7 @@ namespace nms_usercontrol_libs.src
             {
                 if ((element.moid & 0xF00) == 0x500)
                 {
-                    if (!FindElementFormCollcation(rfStatusDataGridCollection, element.moid))
+                    if (!FindElementInCollection(rfStatusDataGridCollection, element.moid))
                     {
                         EnumObjectList enumObject = new EnumObjectList();
                         TypeParser parser = new TypeParser(element.type, enumObject.ToArray());
@@ -305,7 +305,7 @@ namespace nms_usercontrol_libs.src
                 // dispatcher's default branch, is accepted.
                 if ((element.moid & 0xF00) >= 0x600)
                 {
-                    if (!FindElementFormCollcation(miscStatusDataGridCollection, element.moid))
+                    if (!FindElementInCollection(miscStatusDataGridCollection, element.moid))
                     {
                         EnumObjectList enumObject = new EnumObjectList();
                         TypeParser parser = new TypeParser(element.type, enumObject.ToArray());
@@ -338,7 +338,7 @@ namespace nms_usercontrol_libs.src
                 // and LocalItem on the other tabs.
                 if ((element.moid & 0xF00) == 0x300)
                 {
-                    if (!FindElementFormCollcation(alrmInfoDataGridCollection, element.moid))
+                    if (!FindElementInCollection(alrmInfoDataGridCollection, element.moid))
                     {
                         alrmInfoDataGridCollection.Add(element);
                     }
@@ -356,7 +356,7 @@ namespace nms_usercontrol_libs.src
             {
                 if ((element.moid & 0xF00) == 0x200)
                 {
-                    if (!FindElementFormCollcation(alrmEnDataGridCollection, element.moid))
+                    if (!FindElementInCollection(alrmEnDataGridCollection, element.moid))
                     {
                         EnumObjectList enumObject = new EnumObjectList();
                         TypeParser parser = new TypeParser(element.type, enumObject.ToArray());
@@ -479,7 +479,7 @@ namespace nms_usercontrol_libs.src
                     DataGridItem item = null;
                     if (SiteId == siteId && SubId == subId)
                     {
-                        item = GetDataGridItemByMoidFormDataGridCollectio(element.Moid);
+                        item = GetDataGridItemByMoidFromDataGridCollection(element.Moid);
                     }
                     else
                     {
@@ -543,7 +543,7 @@ namespace nms_usercontrol_libs.src
                     if (element == null) continue;
 
                     // Replies whose moid is not on any tab are ignored.
-                    DataGridItem item = GetDataGridItemByMoidFormDataGridCollectio(element.Moid);
+                    DataGridItem item = GetDataGridItemByMoidFromDataGridCollection(element.Moid);
                     if (item != null)
                     {
                         string msg = DataGridItemBusiness.BytesToString(item, element.Data);
@@ -623,7 +623,7 @@ namespace nms_usercontrol_libs.src
                 {
                     int tmp = 0;
                     int cnt = 0;
-                    int sendIntervalBytes = GetProtocolLengthByPrototcolType(_mode);
+                    int sendIntervalBytes = GetProtocolLengthByProtocolType(_mode);
 
                     List<DataGridElement> tmpList = new List<DataGridElement>();
                     // This sends the next chunk of the leftovers that btnSet/btnInquiry put aside.
@@ -671,7 +671,7 @@ namespace nms_usercontrol_libs.src
         /// null. The search stops at the first index that has no collection, so the tab count must
         /// not exceed the seven known collections.
         /// </summary>
-        private DataGridItem GetDataGridItemByMoidFormDataGridCollectio(ushort moid)
+        private DataGridItem GetDataGridItemByMoidFromDataGridCollection(ushort moid)
         {
             try
 
@@ -701,7 +701,7 @@ namespace nms_usercontrol_libs.src
         /// Returns the byte budget for one request frame in the given mode. Unknown modes fall back
         /// to the same 240 as Met.
         /// </summary>
-        int GetProtocolLengthByPrototcolType(CommunicateMode mode)
+        int GetProtocolLengthByProtocolType(CommunicateMode mode)
         {
             int length = 0;
             switch (mode)
@@ -911,7 +911,7 @@ namespace nms_usercontrol_libs.src
                 // nothing selected, an empty list is still raised to the handler.
                 if (null == elementList) return;
                 int tmp = 0;
-                int sendIntervalBytes = GetProtocolLengthByPrototcolType(_mode);
+                int sendIntervalBytes = GetProtocolLengthByProtocolType(_mode);
 
                 // Clearing here drops any leftovers from an earlier request that had not finished,
                 // so a new click starts a new sequence.
@@ -959,7 +959,7 @@ namespace nms_usercontrol_libs.src
                 if (null == elementList) return;
 
                 int tmp = 0;
-                int sendIntervalBytes = GetProtocolLengthByPrototcolType(_mode);
+                int sendIntervalBytes = GetProtocolLengthByProtocolType(_mode);
 
                 // Same split as btnSet: elements that fit under the limit are sent now and the
                 // rest wait for reply-driven follow-up chunks.
