@@ -676,7 +676,7 @@ namespace nms_usercontrol_libs.src
             try
 
             {
-                for (int i = 0; i < MainRigthTabControl.Items.Count; i++)
+                for (int i = 0; i < MainRightTabControl.Items.Count; i++)
                 {
                     DataGridCollection collection = GetCurrentDataGridViewCollection(i);
                     if(null == collection)
@@ -780,7 +780,7 @@ namespace nms_usercontrol_libs.src
             DataGridCollection collection = null;
             try
             {
-                switch (MainRigthTabControl.SelectedIndex)
+                switch (MainRightTabControl.SelectedIndex)
                 {
                     case 0:
                         collection = rptInfoDataGridCollection;
@@ -858,7 +858,7 @@ namespace nms_usercontrol_libs.src
             System.Windows.Controls.DataGrid currentDataGrid = null;
             try
             {
-                switch (MainRigthTabControl.SelectedIndex)
+                switch (MainRightTabControl.SelectedIndex)
                 {
                     case 0:
                         currentDataGrid = RepeaterInfoDataGrid;
