@@ -40,7 +40,7 @@ namespace nms_usercontrol_libs.src
         {
             InitializeComponent();            
             System.Windows.Controls.TreeViewItem tn = new System.Windows.Controls.TreeViewItem();
-            tn.Header = string.Format("Site List");
+            tn.Header = "Site List";
             
             PropertyNodeItem pni = new PropertyNodeItem();
             pni.Id = 1;

@@ -593,7 +593,7 @@ namespace nms_usercontrol_libs.src
                                 DevType devType = Database.GetDevTypeByKey(iKey);
                                 if (null == devType)
                                 {
-                                    msg = string.Format("Unknown Device Type");
+                                    msg = "Unknown Device Type";
                                 }
                                 else
                                 {
@@ -768,7 +768,7 @@ namespace nms_usercontrol_libs.src
             {
                 Console.WriteLine(ex.Message);
             }
-            return selElement; ;
+            return selElement;
         }
         /// <summary>
         /// Maps the selected tab index to its collection. The order must match the TabItem order in
