@@ -94,7 +94,7 @@ namespace nms_usercontrol_libs.src
                 return null;
             }
         } 
-        public int AddNode(PropertyNodeItem chlid, PropertyNodeItem parent)
+        public int AddNode(PropertyNodeItem child, PropertyNodeItem parent)
         {
             System.Windows.Controls.TreeViewItem tnParent = null;
             // Items[0] is the "Site List" root built in the constructor. An empty Items collection
@@ -111,7 +111,7 @@ namespace nms_usercontrol_libs.src
             // is dropped, not moved.
             foreach (System.Windows.Controls.TreeViewItem tn in node.Items)
             {
-                tnParent = FindNode(tn, chlid);
+                tnParent = FindNode(tn, child);
                 if (tnParent!=null)
                 {
                     return -1;
@@ -149,15 +149,15 @@ namespace nms_usercontrol_libs.src
                 {
                     return -1;
                 }
-                System.Windows.Controls.TreeViewItem treeChlid = new System.Windows.Controls.TreeViewItem();
-                treeChlid.Header = chlid.DisplayName;
-                treeChlid.Margin = new Thickness(1,2,1,2);
-                treeChlid.Tag = chlid;
+                System.Windows.Controls.TreeViewItem treeChild = new System.Windows.Controls.TreeViewItem();
+                treeChild.Header = child.DisplayName;
+                treeChild.Margin = new Thickness(1,2,1,2);
+                treeChild.Tag = child;
                 // The child's Tag is set to the parent TreeViewItem so that delete can find the
                 // container to remove the item from. This ties the data item to one built tree,
                 // and a rebuild overwrites it.
-                chlid.Tag = tnParent;
-                tnParent.Items.Add(treeChlid);
+                child.Tag = tnParent;
+                tnParent.Items.Add(treeChild);
 
                 return 0;
             }
