@@ -226,18 +226,18 @@ namespace nms_usercontrol_libs.src
             try
             {
                 List<PropertyNodeItem> list = new List<PropertyNodeItem>();
-                TreeViewCollection treeList2 = new TreeViewCollection(treeList);
-                foreach (PropertyNodeItem pni in treeList2)
+                TreeViewCollection topLevelNodes = new TreeViewCollection(treeList);
+                foreach (PropertyNodeItem pni in topLevelNodes)
                 {
                     list.Add(pni);
                 }
                 System.Windows.Controls.TreeViewItem tn = (System.Windows.Controls.TreeViewItem)SiteListTreeView.Items[0];
                 if ((tn != null) && (list.Count > 0))
                 {
-                    PropertyNodeItem pni1 = (PropertyNodeItem)tn.Tag;
+                    PropertyNodeItem rootItem = (PropertyNodeItem)tn.Tag;
                     foreach (PropertyNodeItem pni in list)
                     {
-                        AddNode(pni, pni1);
+                        AddNode(pni, rootItem);
                         AddNodeLoop(pni, pni.Children);
                     }
                 }
@@ -259,8 +259,8 @@ namespace nms_usercontrol_libs.src
             try
             {
                 List<PropertyNodeItem> list = new List<PropertyNodeItem>();
-                TreeViewCollection treeList2 = new TreeViewCollection(treeList);
-                foreach (PropertyNodeItem pni in treeList2)
+                TreeViewCollection topLevelNodes = new TreeViewCollection(treeList);
+                foreach (PropertyNodeItem pni in topLevelNodes)
                 {
                     list.Add(pni);
                 }
@@ -269,10 +269,10 @@ namespace nms_usercontrol_libs.src
                 // without changes.
                 if ((tn != null) && (list.Count > 0))
                 {
-                    PropertyNodeItem pni1 = (PropertyNodeItem)tn.Tag;
+                    PropertyNodeItem rootItem = (PropertyNodeItem)tn.Tag;
                     foreach (PropertyNodeItem pni in list)
                     {
-                        AddNode(pni, pni1);
+                        AddNode(pni, rootItem);
                         AddNodeLoopEx(pni, pni.Children);
                     }
                 }
