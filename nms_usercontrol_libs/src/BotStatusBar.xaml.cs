@@ -15,7 +15,7 @@ namespace nms_usercontrol_libs.src {
         /// </summary>
         public event EventHandler MajorAlarmEventHandler;
         public event EventHandler MinorAlarmEventHandler;
-        public event EventHandler WringAlarmEventHandler;
+        public event EventHandler WarningAlarmEventHandler;
         public event EventHandler UserCurrentEventHandler;
         public event EventHandler SerialCurrentEventHandler;
 
@@ -201,11 +201,10 @@ namespace nms_usercontrol_libs.src {
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void waringAlarm_MouseDown(object sender, MouseButtonEventArgs e) {
-            // Raises WringAlarmEventHandler, the event for the warning counter.
-            if (WringAlarmEventHandler != null) {
+        private void warningAlarm_MouseDown(object sender, MouseButtonEventArgs e) {
+            if (WarningAlarmEventHandler != null) {
                 //触发提示警报事件
-                WringAlarmEventHandler(this, new EventArgs());
+                WarningAlarmEventHandler(this, new EventArgs());
             }
         }
 

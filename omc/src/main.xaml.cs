@@ -365,7 +365,7 @@ namespace omc.src
                     dialog.ShowDialog();
                 });
 
-                this.botStatusBar.WringAlarmEventHandler += new EventHandler((s, e) =>
+                this.botStatusBar.WarningAlarmEventHandler += new EventHandler((s, e) =>
                 {
                     MajorAlarmDialog dialog = new MajorAlarmDialog(this.warningAlarmCollection, "Warning Dialog");
                     dialog.ShowDialog();
