@@ -48,7 +48,7 @@ namespace nms_usercontrol_libs.src
             }
         }
 
-        private void btnPortSetting_ClicHandler(object sender, RoutedEventArgs e)
+        private void btnPortSetting_ClickHandler(object sender, RoutedEventArgs e)
         {
             if (btnPortSetting_ClickEvent != null)
             {
