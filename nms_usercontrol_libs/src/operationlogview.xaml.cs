@@ -24,14 +24,14 @@ namespace nms_usercontrol_libs.src
             OperationLogViewList.ItemsSource = logList;
         }
 
-        public void AddOperationLogIntoList(MessageType type, string contect, string time)
+        public void AddOperationLogIntoList(MessageType type, string content, string time)
         {
-            AddOperationLogIntoList(type.ToString(), contect, time);
+            AddOperationLogIntoList(type.ToString(), content, time);
         }
 
-        private void AddOperationLogIntoList(String type, string contect, string time)
+        private void AddOperationLogIntoList(String type, string content, string time)
         {
-            logList.CreateGenericSiteModelData(logIndex += 1, type, contect, time);
+            logList.CreateGenericSiteModelData(logIndex += 1, type, content, time);
         }
 
         private void btnClean_ClickHandler(object sender, RoutedEventArgs e)
@@ -91,9 +91,9 @@ namespace nms_usercontrol_libs.src
         }
 
         // Creates a log item and inserts it at the top of the collection
-        public void CreateGenericSiteModelData(UInt32 index, String type, string contect, string time)
+        public void CreateGenericSiteModelData(UInt32 index, String type, string content, string time)
         {
-            this.Insert(0, new OperationLogItem(index.ToString(), type, contect, time));
+            this.Insert(0, new OperationLogItem(index.ToString(), type, content, time));
         }
 
     }
