@@ -12,15 +12,15 @@ namespace nms_usercontrol_libs.src
         {
             InitializeComponent();
             // Both event and initial values come from the caller's arguments.
-            GetSerialNameListBandingComboBox(e);
+            GetSerialNameListBindingComboBox(e);
         }
 
-        private void GetSerialNameListBandingComboBox(ComConfigEventArgs e)
+        private void GetSerialNameListBindingComboBox(ComConfigEventArgs e)
         {
-            string[] allStrCom = SerialPort.GetPortNames();
-            if(allStrCom != null && allStrCom.Length > 0)
+            string[] portNames = SerialPort.GetPortNames();
+            if(portNames != null && portNames.Length > 0)
             {
-                localComName.ItemsSource = allStrCom;
+                localComName.ItemsSource = portNames;
                 localComName.SelectedIndex = 0;
             }
 
@@ -54,15 +54,15 @@ namespace nms_usercontrol_libs.src
                 // Subscribers get the values before the window closes.
                 if(ComConfigEventCompleted != null)
                 {
-                    ComConfigEventArgs m = new ComConfigEventArgs(portName, nBaudrate, nTimeout);
-                    ComConfigEventCompleted(this, m);
+                    ComConfigEventArgs args = new ComConfigEventArgs(portName, nBaudrate, nTimeout);
+                    ComConfigEventCompleted(this, args);
                 }
 
                 Close();
             }
-            catch(Exception ee)
+            catch(Exception ex)
             {
-                Console.WriteLine(ee.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
