@@ -20,7 +20,7 @@ namespace nms_usercontrol_libs.src
             //初始化值的映射
             this.localIpTextBox.Text = e.IPAddress;
             this.localPortTextBox.Text = e.Port.ToString();
-            this.timeoutTextBox.Text = e.Timeout.ToString();
+            this.timeoutComboBox.Text = e.Timeout.ToString();
         }
 
         private void btnSave_ClickHandler(object sender, RoutedEventArgs e)
@@ -37,7 +37,7 @@ namespace nms_usercontrol_libs.src
                     port = 11000;
                 }
                 int timeout = 0;
-                if (!Int32.TryParse(this.timeoutTextBox.Text.Trim(), out timeout))
+                if (!Int32.TryParse(this.timeoutComboBox.Text.Trim(), out timeout))
                 {
                     // Negative values still pass; only text that is not an integer falls back to
                     // 11000.
