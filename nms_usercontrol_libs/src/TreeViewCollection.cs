@@ -39,7 +39,7 @@ namespace nms_usercontrol_libs.src
         /// <summary>
         /// Searches depth-first through all levels, not just the roots.
         /// </summary>
-        private bool PropertyNodeExsits(List<PropertyNodeItem> nodeList, int id)
+        private bool PropertyNodeExists(List<PropertyNodeItem> nodeList, int id)
         {
             bool flag = false;
             foreach (PropertyNodeItem element in nodeList)
@@ -54,7 +54,7 @@ namespace nms_usercontrol_libs.src
                     {
                         if(element.Children.Count > 0 )
                         {
-                            flag = PropertyNodeExsits(element.Children, id);
+                            flag = PropertyNodeExists(element.Children, id);
                             if(flag)
                             {
                                 return true;
@@ -93,9 +93,9 @@ namespace nms_usercontrol_libs.src
                     ShowChildrenNodeToTreeView(treeList, newChild);
                 }
             }
-            catch(Exception Ee)
+            catch(Exception ex)
             {
-                Console.WriteLine(Ee.Message);
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -142,7 +142,7 @@ namespace nms_usercontrol_libs.src
                         continue;
                     }
 
-                    if(PropertyNodeExsits(Items.ToList<PropertyNodeItem>(), element.ID))
+                    if(PropertyNodeExists(Items.ToList<PropertyNodeItem>(), element.ID))
                     {
                         continue;
                     }
