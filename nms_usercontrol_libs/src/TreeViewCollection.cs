@@ -41,7 +41,7 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         private bool PropertyNodeExists(List<PropertyNodeItem> nodeList, int id)
         {
-            bool flag = false;
+            bool found = false;
             foreach (PropertyNodeItem element in nodeList)
             {
                 if(element != null)
@@ -54,8 +54,8 @@ namespace nms_usercontrol_libs.src
                     {
                         if(element.Children.Count > 0 )
                         {
-                            flag = PropertyNodeExists(element.Children, id);
-                            if(flag)
+                            found = PropertyNodeExists(element.Children, id);
+                            if(found)
                             {
                                 return true;
                             }
@@ -64,7 +64,7 @@ namespace nms_usercontrol_libs.src
                 }
             }//end foreach
 
-            return flag;
+            return found;
         }
 
         /// <summary>
