@@ -30,8 +30,8 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         Unknow = 5,
         /// <summary>
-        /// Names of another version, used by the program: Set is a set (Setting) and Alter a query
-        /// (Query), so the commands that the grid raises are the ones the program sends.
+        /// Names used by the program: Set is a set (Setting) and Alter a query (Query), so the
+        /// commands that the grid raises are the ones the program sends.
         /// </summary>
         Set = Setting,
         Alter = Query,

@@ -43,7 +43,7 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         Receive = 8,
         /// <summary>
-        /// Short names of another version, used by the program: the same values as above.
+        /// Short names used by the program: the same values as above.
         /// </summary>
         INF = Information,
         WAR = Warning,
