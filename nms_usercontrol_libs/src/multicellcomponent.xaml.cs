@@ -105,8 +105,8 @@ namespace nms_usercontrol_libs.src
             {
                 string type = (string)GetValue(TextTypeProperty);
                 EnumObjectList enumList = new EnumObjectList();
-                TypeParser parse = new TypeParser(type, enumList.ToArray());
-                DataType datatype = parse.Type;
+                TypeParser parser = new TypeParser(type, enumList.ToArray());
+                DataType datatype = parser.Type;
 
                 if (datatype == DataType.BOOL)
                 {                   
@@ -154,8 +154,8 @@ namespace nms_usercontrol_libs.src
         private void OnTextChanged(DependencyPropertyChangedEventArgs args)
         {
             EnumObjectList enumList = new EnumObjectList();
-            TypeParser parse = new TypeParser(this.TextType, enumList.ToArray());
-            DataType datatype = parse.Type;
+            TypeParser parser = new TypeParser(this.TextType, enumList.ToArray());
+            DataType datatype = parser.Type;
 
             if (datatype == DataType.BOOL)
             {
@@ -239,8 +239,8 @@ namespace nms_usercontrol_libs.src
             if (ToggleTextBox.Visibility != Visibility.Visible && ToggleComboBox.Visibility != Visibility.Visible)
                 this.IsChecked = !this.IsChecked;
             EnumObjectList enumList = new EnumObjectList();
-            TypeParser parse = new TypeParser(this.TextType, enumList.ToArray());
-            DataType datatype = parse.Type;
+            TypeParser parser = new TypeParser(this.TextType, enumList.ToArray());
+            DataType datatype = parser.Type;
 
             if (datatype == DataType.BOOL)
             {
