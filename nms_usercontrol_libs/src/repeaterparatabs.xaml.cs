@@ -621,11 +621,11 @@ namespace nms_usercontrol_libs.src
 
                 if (elementTmpList.Count > 0)
                 {
-                    int tmp = 0;
+                    int frameBytes = 0;
                     int cnt = 0;
                     int sendIntervalBytes = GetProtocolLengthByProtocolType(_mode);
 
-                    List<DataGridElement> tmpList = new List<DataGridElement>();
+                    List<DataGridElement> sendList = new List<DataGridElement>();
                     // This sends the next chunk of the leftovers that btnSet/btnInquiry put aside.
                     // It runs each time a reply is processed, so one reply drives the next request
                     // until elementTmpList is empty.
@@ -636,16 +636,16 @@ namespace nms_usercontrol_libs.src
                         // protocol limit. For example, with Met (240) and elements of length 4,
                         // each one costs 7 bytes. Totals run 7, 14, … 238, so 34 elements go out
                         // and the 35th, which would reach 245, does not.
-                        tmp += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
-                        // Once the total reaches the limit it never drops again, because tmp only
+                        frameBytes += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
+                        // Once the total reaches the limit it never drops again, because frameBytes only
                         // grows. So every element after the first overflow is skipped, and the
                         // accepted elements are always a prefix of elementTmpList. That is why cnt
                         // leading entries can be removed from the front below. A first element
                         // that alone reaches the limit is still taken, and goes out by itself.
-                        if (tmp < sendIntervalBytes || cnt == 0)
+                        if (frameBytes < sendIntervalBytes || cnt == 0)
                         {
                             cnt++;
-                            tmpList.Add(element);
+                            sendList.Add(element);
                         }
                     }
                     // The list is trimmed after the loop, not inside it, because foreach over
@@ -656,7 +656,7 @@ namespace nms_usercontrol_libs.src
                     }
 
                     if (DataGridRequestProcessCompleted != null)
-                        DataGridRequestProcessCompleted(this, new DataGridEventArgs(tmpList, dataGridCommand));
+                        DataGridRequestProcessCompleted(this, new DataGridEventArgs(sendList, dataGridCommand));
                 }
 
             }
@@ -910,23 +910,23 @@ namespace nms_usercontrol_libs.src
                 // GetSelectDataGridItemInDataGridView always returns a list, possibly empty. With
                 // nothing selected, an empty list is still raised to the handler.
                 if (null == elementList) return;
-                int tmp = 0;
+                int frameBytes = 0;
                 int sendIntervalBytes = GetProtocolLengthByProtocolType(_mode);
 
                 // Clearing here drops any leftovers from an earlier request that had not finished,
                 // so a new click starts a new sequence.
                 elementTmpList.Clear();
-                List<DataGridElement> tmpList = new List<DataGridElement>();
+                List<DataGridElement> sendList = new List<DataGridElement>();
                 foreach (DataGridElement element in elementList)
                 {
-                    tmp += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
+                    frameBytes += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
                     // The first elements that fit under the limit are sent now. Everything from
                     // the first overflow onward waits in elementTmpList for
                     // RepeaterParamProcessForDataGridView to send after replies arrive. A first
                     // element that alone reaches the limit is sent by itself.
-                    if (tmp < sendIntervalBytes || tmpList.Count == 0)
+                    if (frameBytes < sendIntervalBytes || sendList.Count == 0)
                     {                      
-                        tmpList.Add(element);
+                        sendList.Add(element);
                     }else
                     {
                         elementTmpList.Add(element);
@@ -934,7 +934,7 @@ namespace nms_usercontrol_libs.src
                 }                    
 
                 if (DataGridRequestProcessCompleted != null)
-                    DataGridRequestProcessCompleted(this, new DataGridEventArgs(tmpList, DataGridCommand.Setting));
+                    DataGridRequestProcessCompleted(this, new DataGridEventArgs(sendList, DataGridCommand.Setting));
              
 
             }
@@ -958,20 +958,20 @@ namespace nms_usercontrol_libs.src
                 List<DataGridElement> elementList = GetSelectDataGridItemInDataGridView(collection, DataGridCommand.Query);
                 if (null == elementList) return;
 
-                int tmp = 0;
+                int frameBytes = 0;
                 int sendIntervalBytes = GetProtocolLengthByProtocolType(_mode);
 
                 // Same split as btnSet: elements that fit under the limit are sent now and the
                 // rest wait for reply-driven follow-up chunks.
                 elementTmpList.Clear();
-                List<DataGridElement> tmpList = new List<DataGridElement>();
+                List<DataGridElement> sendList = new List<DataGridElement>();
                 foreach (DataGridElement element in elementList)
                 {
-                    tmp += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
-                    if (tmp < sendIntervalBytes || tmpList.Count == 0)
+                    frameBytes += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
+                    if (frameBytes < sendIntervalBytes || sendList.Count == 0)
                     {
 
-                        tmpList.Add(element);
+                        sendList.Add(element);
                     }
                     else
                     {
@@ -980,7 +980,7 @@ namespace nms_usercontrol_libs.src
                 }
 
                 if (DataGridRequestProcessCompleted != null)
-                    DataGridRequestProcessCompleted(this, new DataGridEventArgs(tmpList, DataGridCommand.Query));
+                    DataGridRequestProcessCompleted(this, new DataGridEventArgs(sendList, DataGridCommand.Query));
 
             }
             catch (Exception ex)
