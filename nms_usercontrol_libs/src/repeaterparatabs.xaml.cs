@@ -29,7 +29,7 @@ namespace nms_usercontrol_libs.src
         private DataGridCollection rfStatusDataGridCollection = new DataGridCollection();
         private DataGridCollection miscStatusDataGridCollection = new DataGridCollection();
 
-        List<DataGridElement> elementTmpList = new List<DataGridElement>();
+        List<DataGridElement> pendingElements = new List<DataGridElement>();
 
         private CommunicateMode _mode = CommunicateMode.Met;
         private string _tableName = string.Empty;
@@ -440,7 +440,7 @@ namespace nms_usercontrol_libs.src
 
         /// <summary>
         /// Empties every tab but keeps the same collection objects bound to the grids. Leftover
-        /// request chunks in elementTmpList are not cleared here.
+        /// request chunks in pendingElements are not cleared here.
         /// </summary>
         public void DataGridViewItemCleanAll()
         {
@@ -619,7 +619,7 @@ namespace nms_usercontrol_libs.src
                     }
                 }
 
-                if (elementTmpList.Count > 0)
+                if (pendingElements.Count > 0)
                 {
                     int frameBytes = 0;
                     int cnt = 0;
@@ -628,8 +628,8 @@ namespace nms_usercontrol_libs.src
                     List<DataGridElement> sendList = new List<DataGridElement>();
                     // This sends the next chunk of the leftovers that btnSet/btnInquiry put aside.
                     // It runs each time a reply is processed, so one reply drives the next request
-                    // until elementTmpList is empty.
-                    foreach (DataGridElement element in elementTmpList)
+                    // until pendingElements is empty.
+                    foreach (DataGridElement element in pendingElements)
                     {
                         // Each element costs its data length plus three framing bytes, and an
                         // element is taken only while the running total stays strictly below the
@@ -639,7 +639,7 @@ namespace nms_usercontrol_libs.src
                         frameBytes += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
                         // Once the total reaches the limit it never drops again, because frameBytes only
                         // grows. So every element after the first overflow is skipped, and the
-                        // accepted elements are always a prefix of elementTmpList. That is why cnt
+                        // accepted elements are always a prefix of pendingElements. That is why cnt
                         // leading entries can be removed from the front below. A first element
                         // that alone reaches the limit is still taken, and goes out by itself.
                         if (frameBytes < sendIntervalBytes || cnt == 0)
@@ -649,10 +649,10 @@ namespace nms_usercontrol_libs.src
                         }
                     }
                     // The list is trimmed after the loop, not inside it, because foreach over
-                    // elementTmpList must not see the list change while it runs.
+                    // pendingElements must not see the list change while it runs.
                     for (int k = 0; k < cnt; k++)
                     {
-                        elementTmpList.RemoveAt(0);
+                        pendingElements.RemoveAt(0);
                     }
 
                     if (DataGridRequestProcessCompleted != null)
@@ -915,13 +915,13 @@ namespace nms_usercontrol_libs.src
 
                 // Clearing here drops any leftovers from an earlier request that had not finished,
                 // so a new click starts a new sequence.
-                elementTmpList.Clear();
+                pendingElements.Clear();
                 List<DataGridElement> sendList = new List<DataGridElement>();
                 foreach (DataGridElement element in elementList)
                 {
                     frameBytes += element.Length + 2 + 1; //0x01 "bytes: form begin byte, backlength  byte, and checksum byte
                     // The first elements that fit under the limit are sent now. Everything from
-                    // the first overflow onward waits in elementTmpList for
+                    // the first overflow onward waits in pendingElements for
                     // RepeaterParamProcessForDataGridView to send after replies arrive. A first
                     // element that alone reaches the limit is sent by itself.
                     if (frameBytes < sendIntervalBytes || sendList.Count == 0)
@@ -929,7 +929,7 @@ namespace nms_usercontrol_libs.src
                         sendList.Add(element);
                     }else
                     {
-                        elementTmpList.Add(element);
+                        pendingElements.Add(element);
                     }
                 }                    
 
@@ -963,7 +963,7 @@ namespace nms_usercontrol_libs.src
 
                 // Same split as btnSet: elements that fit under the limit are sent now and the
                 // rest wait for reply-driven follow-up chunks.
-                elementTmpList.Clear();
+                pendingElements.Clear();
                 List<DataGridElement> sendList = new List<DataGridElement>();
                 foreach (DataGridElement element in elementList)
                 {
@@ -975,7 +975,7 @@ namespace nms_usercontrol_libs.src
                     }
                     else
                     {
-                        elementTmpList.Add(element);
+                        pendingElements.Add(element);
                     }
                 }
 
