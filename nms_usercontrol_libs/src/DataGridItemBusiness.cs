@@ -71,10 +71,10 @@ namespace nms_usercontrol_libs.src
                     {
                         // Hex text is packed two characters per byte into a buffer of
                         // element.length bytes, without the separators DisplayDatetime adds.
-                        byte[] strDate = GetDateBytes(strValue.Replace("-", "").Replace(" ", "").Replace(":", ""));
-                        length         = (strDate.Length < element.length) ? strDate.Length : element.length;
+                        byte[] dateBytes = GetDateBytes(strValue.Replace("-", "").Replace(" ", "").Replace(":", ""));
+                        length         = (dateBytes.Length < element.length) ? dateBytes.Length : element.length;
                         output         = new byte[element.length];
-                        Array.ConstrainedCopy(strDate, 0, output, 0, length);
+                        Array.ConstrainedCopy(dateBytes, 0, output, 0, length);
                     }
                     break;
                 case DataType.UINT32:
@@ -300,18 +300,18 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         private static byte[] GetDateBytes(string strDate)
         {
-            char[] strValue = strDate.ToCharArray();
+            char[] chars = strDate.ToCharArray();
             List<byte> output = new List<byte>();
 
-            if(strValue.Length < 2)
+            if(chars.Length < 2)
             {
                 return output.ToArray();
             }
 
-            for (int i = 0; i + 1 < strValue.Length; i = i + 2)
+            for (int i = 0; i + 1 < chars.Length; i = i + 2)
             {
                 byte _byte= 0;
-                CombineByte(strValue[i], strValue[i+1], out _byte);
+                CombineByte(chars[i], chars[i+1], out _byte);
                 output.Add(_byte);
             }
             
