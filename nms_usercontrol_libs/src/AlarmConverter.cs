@@ -15,8 +15,7 @@ namespace nms_usercontrol_libs.src {
             // Only text starting with "Alarm" turns red, and the test is case-sensitive; all other
             // text is black.
             Color color=(str.StartsWith("Alarm") ? Colors.Red : Colors.Black);
-            SolidColorBrush brush = new SolidColorBrush(color);
-            return brush;
+            return new SolidColorBrush(color);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
