@@ -733,7 +733,7 @@ namespace nms_usercontrol_libs.src
         /// </summary>
         private List<DataGridElement> GetSelectDataGridItemInDataGridView(DataGridCollection collection, DataGridCommand command)
         {
-            List<DataGridElement> selElement = new List<DataGridElement>();
+            List<DataGridElement> selectedElements = new List<DataGridElement>();
             try
             {
 
@@ -753,7 +753,7 @@ namespace nms_usercontrol_libs.src
                             // the same length and layout as a Set.
                             byte[] data = DataGridItemBusiness.ToBytes(item, item.CurrentValue);
                             DataGridElement element = new DataGridElement(item.moid, item.length, data);
-                            selElement.Add(element);
+                            selectedElements.Add(element);
                             item.BackColor = Brushes.Gray;
                             item.Foreground = Brushes.Black;
                             item.Status = DataGridCellStatus.Request.ToString();
@@ -768,7 +768,7 @@ namespace nms_usercontrol_libs.src
             {
                 Console.WriteLine(ex.Message);
             }
-            return selElement;
+            return selectedElements;
         }
         /// <summary>
         /// Maps the selected tab index to its collection. The order must match the TabItem order in
