@@ -36,7 +36,7 @@ namespace omc.src
             {
                 if (null != fact)
                 {
-                    factoryInformationCollection.CreateGenericAlarmHistoryData(fact.ID, fact.FactID, fact.FactName, fact.FactFlag, fact.FactAddr, fact.LinkMan,
+                    factoryInformationCollection.CreateGenericFactoryInformationData(fact.ID, fact.FactID, fact.FactName, fact.FactFlag, fact.FactAddr, fact.LinkMan,
                                 fact.LinkTel, fact.Email, fact.CreateTime, fact.Note);
                 }
             }
@@ -208,12 +208,12 @@ namespace omc.src
         /// Both overloads only append. The grid sees each Add through the collection's change
         /// notification.
         /// </summary>
-        public void CreateGenericAlarmHistoryData(FactoryInformationElement element)
+        public void CreateGenericFactoryInformationData(FactoryInformationElement element)
         {
             Add(element);
         }
 
-        public void CreateGenericAlarmHistoryData(int id, int factID, string factName, string factFlag,
+        public void CreateGenericFactoryInformationData(int id, int factID, string factName, string factFlag,
             string factAddr, string linkMan, string linkTel, string email, string createTime, string note)
         {
             Add(new FactoryInformationElement(id, factID, factName, factFlag, factAddr, linkMan, linkTel, email, createTime, note));

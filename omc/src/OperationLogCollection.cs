@@ -10,7 +10,7 @@ namespace omc.src
     {
         public OperationLogCollection() { }
 
-        public void CreateGenericAlarmHistoryData(OperationLogElement element)
+        public void CreateGenericOperationLogData(OperationLogElement element)
         {
             this.Add(element);
         }
@@ -18,7 +18,7 @@ namespace omc.src
         /// The parameter order is area, detail, time. Callers building an OpsLog from these values
         /// must reorder them.
         /// </summary>
-        public void CreateGenericAlarmHistoryData(int id, string msgType, string name, string area, string detail, string dateTime)
+        public void CreateGenericOperationLogData(int id, string msgType, string name, string area, string detail, string dateTime)
         {
             this.Add(new OperationLogElement(id, msgType, name, area, detail, dateTime));
         }

@@ -39,7 +39,7 @@ namespace omc.src
             operationLogCollection.Clear();
             foreach (OpsLog item in opsLogList)
             {
-                operationLogCollection.CreateGenericAlarmHistoryData(item.ID, item.OprType, item.OprUser, item.OprArea, item.OprDetail,item.OprTime);
+                operationLogCollection.CreateGenericOperationLogData(item.ID, item.OprType, item.OprUser, item.OprArea, item.OprDetail,item.OprTime);
             }
             OperationLogViewList.ItemsSource = operationLogCollection;
         }
@@ -75,7 +75,7 @@ namespace omc.src
                 {
                     id = Convert.ToInt32(element.ID);
                     // The OpsLog constructor takes time, detail and area in that order, which is
-                    // not the order used by CreateGenericAlarmHistoryData.
+                    // not the order used by CreateGenericOperationLogData.
                     opsLog = new OpsLog(element.ID,element.MessageType,element.UserName,element.LogTime,element.LogDetail,element.LogArea);
                     Database.DeleteOpsLog(opsLog);
                 }

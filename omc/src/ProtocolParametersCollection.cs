@@ -19,11 +19,11 @@ namespace omc.src
         /// <summary>
         /// Adds the given element as-is; nothing checks for duplicates.
         /// </summary>
-        public void CreateGenericAlarmHistoryData(ProtocolParametersElement element)
+        public void CreateGenericProtocolParametersData(ProtocolParametersElement element)
         {
             this.Add(element);
         }
-        public void CreateGenericAlarmHistoryData(int id, ushort moid, string enname, string cnname, bool rdonly, string type,string alarmLevel,int length,string unit,string systemType)
+        public void CreateGenericProtocolParametersData(int id, ushort moid, string enname, string cnname, bool rdonly, string type,string alarmLevel,int length,string unit,string systemType)
         {
             this.Add(new ProtocolParametersElement(id, moid, enname,cnname,rdonly,type,alarmLevel,length,unit,systemType));
         }

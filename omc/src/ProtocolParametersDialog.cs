@@ -70,7 +70,7 @@ namespace omc.src
             foreach (Moid item in moidList)
             {
                 if (item == null) continue;
-                mProtocolParametersCollection.CreateGenericAlarmHistoryData(item.ID, item.Oid, item.Enname, item.Cnname, item.Readonly, item.Type, item.Level.ToString(),
+                mProtocolParametersCollection.CreateGenericProtocolParametersData(item.ID, item.Oid, item.Enname, item.Cnname, item.Readonly, item.Type, item.Level.ToString(),
                     item.Length, item.Unit, item.System);
             }
             protocolParametersDataGridView.ItemsSource = mProtocolParametersCollection;

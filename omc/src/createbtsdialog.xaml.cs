@@ -275,12 +275,12 @@ namespace omc.src
     public class DataGridBtsCollection : ObservableCollection<DataGridBts>
     {
         #region Public Methods
-        public void CreateGenericDataGridAreaData(DataGridBts element)
+        public void CreateGenericDataGridBtsData(DataGridBts element)
         {
             this.Add(element);
         }
 
-        public void CreateGenericDataGridAreaData(BaseStat element)
+        public void CreateGenericDataGridBtsData(BaseStat element)
         {
             this.Add(new DataGridBts(element));
         }

@@ -58,7 +58,7 @@ namespace omc.src
                 mSiteElementCollection.Clear();
 
                 foreach (Site site in siteList)
-                    mSiteElementCollection.CreateGenericAlarmHistoryData(site);
+                    mSiteElementCollection.CreateGenericSiteElementData(site);
 
                 siteDataGridView.ItemsSource = mSiteElementCollection;
 
@@ -213,7 +213,7 @@ namespace omc.src
         /// 增加元素
         /// </summary>
         /// <param name="element"></param>
-        public void CreateGenericAlarmHistoryData(SiteElement element)
+        public void CreateGenericSiteElementData(SiteElement element)
         {
             this.Add(element);
         }
@@ -221,7 +221,7 @@ namespace omc.src
         ///  增加元素
         /// </summary>
         /// <param name="site"></param>
-        public void CreateGenericAlarmHistoryData(Site site)
+        public void CreateGenericSiteElementData(Site site)
         {
             // Each Site is wrapped in a new SiteElement that holds a copy of its field values,
             // which is what the grid binds to.

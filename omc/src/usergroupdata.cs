@@ -19,7 +19,7 @@ namespace omc.src
         /// <summary>
         /// Adds the given element as is, without copying it.
         /// </summary>
-        public void CreateGenericAlarmHistoryData(UserGroupElement element)
+        public void CreateGenericUserGroupData(UserGroupElement element)
         {
             this.Add(element);
         }
@@ -27,7 +27,7 @@ namespace omc.src
         /// <summary>
         /// 添加数据元素
         /// </summary>
-        public void CreateGenericAlarmHistoryData(int id, string name, string createTime)
+        public void CreateGenericUserGroupData(int id, string name, string createTime)
         {
             UserGroupElement element = new UserGroupElement(id, name, createTime);
             this.Add(element);

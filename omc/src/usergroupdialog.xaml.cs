@@ -35,7 +35,7 @@ namespace omc.src
             this.userGroupCollection.Clear();
             foreach (Group group in groupList)
             {
-                this.userGroupCollection.CreateGenericAlarmHistoryData(group.ID, group.GroupName, group.CreateDate);
+                this.userGroupCollection.CreateGenericUserGroupData(group.ID, group.GroupName, group.CreateDate);
             }
             this.userGroupDataGridView.ItemsSource = this.userGroupCollection;
         }

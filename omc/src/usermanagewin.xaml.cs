@@ -60,7 +60,7 @@ namespace omc.src
                         name = grp.GroupName;
                     }
 
-                    userManageCollection.CreateGenericAlarmHistoryData(
+                    userManageCollection.CreateGenericUserManageData(
                         usr.ID,
                         usr.GroupID,
                         name,
@@ -288,11 +288,11 @@ namespace omc.src
         /// Both overloads only append. Callers clear the collection first when they replace its
         /// content.
         /// </summary>
-        public void CreateGenericAlarmHistoryData(UserManageElement element)
+        public void CreateGenericUserManageData(UserManageElement element)
         {
             this.Add(element);
         }
-        public void CreateGenericAlarmHistoryData(int id, int grpId, string groupName, string userName, string sex, string telphone, string email, string createTime, string authuser)
+        public void CreateGenericUserManageData(int id, int grpId, string groupName, string userName, string sex, string telphone, string email, string createTime, string authuser)
         {
             this.Add(new UserManageElement(id, grpId, groupName, userName, sex, telphone, email, createTime, authuser));
         }
