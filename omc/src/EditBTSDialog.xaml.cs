@@ -38,7 +38,7 @@ namespace omc.src
 
                 // Copied last, so if an earlier field assignment throws, mCurrentBts keeps its
                 // default values.
-                mCurrentBts.Copy(bts.DataGridAreaToBaseStat());
+                mCurrentBts.Copy(bts.DataGridBtsToBaseStat());
             }
             catch (Exception ex)
             {

@@ -97,7 +97,7 @@ namespace omc.src
                 }
 
                 // 进行基站表删除
-                if (Database.DeleteBaseStat(o.DataGridAreaToBaseStat()))
+                if (Database.DeleteBaseStat(o.DataGridBtsToBaseStat()))
                 {
                     // 如果成功则 进行Tree表的删除
                     bool treeDeleted = Database.DeleteTreeByNameType(2, o.BtsName);
@@ -138,7 +138,7 @@ namespace omc.src
             dlg.EditBtsEventCompleted += (ss, ee) =>
             {
                 // 得到编辑过的基站区域
-                BaseStat edit_stat = ee.DataGridBts.DataGridAreaToBaseStat();
+                BaseStat edit_stat = ee.DataGridBts.DataGridBtsToBaseStat();
 
                 if (edit_stat == null)
                     return;
@@ -227,7 +227,7 @@ namespace omc.src
             dlg.EditBtsEventCompleted += (ss, ee) =>
             {
                 //得到编辑过的基站区域
-                BaseStat edit_stat = ee.DataGridBts.DataGridAreaToBaseStat();
+                BaseStat edit_stat = ee.DataGridBts.DataGridBtsToBaseStat();
 
                 if (edit_stat == null)
                 {
@@ -298,7 +298,7 @@ namespace omc.src
         }
         /// <summary>
         /// _btsIndex is set directly because it has no public property, so it gets no grid column
-        /// but still round-trips through DataGridAreaToBaseStat. CreateDate is not copied.
+        /// but still round-trips through DataGridBtsToBaseStat. CreateDate is not copied.
         /// </summary>
         public DataGridBts(BaseStat element)
         {
@@ -321,7 +321,7 @@ namespace omc.src
         /// 转换成bts数据类
         /// </summary>
         /// <returns></returns>
-        public BaseStat DataGridAreaToBaseStat()
+        public BaseStat DataGridBtsToBaseStat()
         {
             // The stored index travels back from _btsIndex, so an edited station keeps its
             // BtsIndex.

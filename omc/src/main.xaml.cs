@@ -455,7 +455,7 @@ namespace omc.src
                         EditBTSDialog btsDialog = new EditBTSDialog(dgBts);
                         btsDialog.EditBtsEventCompleted += new NewBtsEventHandler((ss, ee) =>
                         {
-                            BaseStat bts = ee.DataGridBts.DataGridAreaToBaseStat();
+                            BaseStat bts = ee.DataGridBts.DataGridBtsToBaseStat();
                             if (bts == null)
                             {
                                 MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -1541,7 +1541,7 @@ namespace omc.src
                             EditBTSDialog btsDialog = new EditBTSDialog(dgBts);
                             btsDialog.EditBtsEventCompleted += new NewBtsEventHandler((ss, ee) =>
                             {
-                                BaseStat bts = ee.DataGridBts.DataGridAreaToBaseStat();
+                                BaseStat bts = ee.DataGridBts.DataGridBtsToBaseStat();
                                 if (bts == null)
                                 {
                                     MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -1757,7 +1757,7 @@ namespace omc.src
                             CreateBTSDialog btsDialog = new CreateBTSDialog(this.mCurrentArea);
                             btsDialog.CreateBtsEventCompleted += new NewBtsEventHandler((ss, ee) =>
                             {
-                                BaseStat baseStat = ee.DataGridBts.DataGridAreaToBaseStat();
+                                BaseStat baseStat = ee.DataGridBts.DataGridBtsToBaseStat();
                                 // The new BTS is attached under the currently selected tree node.
                                 baseStat.PID = this.mCurrentTree.ID;
 
@@ -1985,7 +1985,7 @@ namespace omc.src
                             EditBTSDialog btsDialog = new EditBTSDialog(dgBts);
                             btsDialog.EditBtsEventCompleted += new NewBtsEventHandler((ss, ee) =>
                             {
-                                BaseStat bts = ee.DataGridBts.DataGridAreaToBaseStat();
+                                BaseStat bts = ee.DataGridBts.DataGridBtsToBaseStat();
                                 if (bts == null)
                                 {
                                     MessageBox.Show("Update BTS information fail,please try again", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -2451,7 +2451,7 @@ namespace omc.src
                         CreateBTSDialog window = new CreateBTSDialog(this.mCurrentArea);
                         window.CreateBtsEventCompleted += new NewBtsEventHandler((ss, ee) =>
                         {
-                            BaseStat baseStat = ee.DataGridBts.DataGridAreaToBaseStat();
+                            BaseStat baseStat = ee.DataGridBts.DataGridBtsToBaseStat();
                             baseStat.PID = this.mCurrentTree.ID;
 
                             if (dbBusiness.IsBtsInDatabaseByName(baseStat))
