@@ -109,7 +109,7 @@ namespace omc.src
                 // The tree entry's display name follows the area name. ID is carried through the
                 // edit unchanged, so it still finds the same tree entry after the code or name
                 // changes.
-                Tree tree = Database.GetTreeByID(1, area.ID);
+                Tree tree = Database.GetTreeByID((int)eTreeType.ARE, area.ID);
                 tree.DispName = ee.AreaName;
                 // Because of the short-circuit, the tree is updated only after the area update
                 // succeeds. If the area update succeeds and the tree update fails, the area change
@@ -192,7 +192,7 @@ namespace omc.src
                 Area area = element.DataGridAreaToArea();
                 area.AreaID = ee.AreaCode;
                 area.AreaName = ee.AreaName;
-                Tree tree = Database.GetTreeByID(1, area.ID);
+                Tree tree = Database.GetTreeByID((int)eTreeType.ARE, area.ID);
                 tree.DispName = ee.AreaName;
                 if (Database.UpdateArea(area)&&Database.UpdateTreeElement(tree))
                 {

@@ -129,9 +129,8 @@ namespace omc.src
                 if(newSite != null)
                 {
                     String nodeName = String.Format("{0}({1}-{2})",site.SiteName,site.SiteId,site.SubId);
-                    // Node type 3 is the same value the other methods pass as eTreeType.SITE; the
-                    // site's PID becomes the node's parent.
-                    Tree tree = new Tree(3,newSite.ID,site.PID,0,nodeName);
+                    // The site's PID becomes the node's parent.
+                    Tree tree = new Tree((int)eTreeType.SITE,newSite.ID,site.PID,0,nodeName);
                     result = Database.InsertTreeElement(tree);
                     // If the tree node cannot be inserted, both the site row and its table are
                     // removed so no site exists without a node.
@@ -181,7 +180,7 @@ namespace omc.src
                     String nodeName = String.Format("{0}({1}-{2})", site.SiteName, site.SiteId, site.SubId);
                     // Batch variant: the parent node comes from the tree argument rather than
                     // site.PID; a failed tree insert is rolled back as in the single version.
-                    Tree newTree = new Tree(3, newSite.ID, tree.ID, 0, nodeName);
+                    Tree newTree = new Tree((int)eTreeType.SITE, newSite.ID, tree.ID, 0, nodeName);
                     result = Database.InsertTreeElement(newTree);
                     if (!result)
                     {

@@ -92,7 +92,7 @@ namespace omc.src
                 }
 
                 // The tree node shows the name as CreateSiteToDatabase wrote it.
-                Tree tree = Database.GetTreeByID(3, site.ID);
+                Tree tree = Database.GetTreeByID((int)eTreeType.SITE, site.ID);
                 if (tree != null)
                 {
                     tree.DispName = String.Format("{0}({1}-{2})", site.SiteName, site.SiteId, site.SubId);

@@ -100,12 +100,11 @@ namespace omc.src
                 if (Database.DeleteBaseStat(o.DataGridBtsToBaseStat()))
                 {
                     // 如果成功则 进行Tree表的删除
-                    bool treeDeleted = Database.DeleteTreeByNameType(2, o.BtsName);
+                    bool treeDeleted = Database.DeleteTreeByNameType((int)eTreeType.BTS, o.BtsName);
                     // 刷新datagrid
                     List<BaseStat> labelstat_list = Database.GetBaseStatAll();
                     // The tree node is removed only after DeleteBaseStat returned true. The grid
                     // is refreshed either way, and a failed node delete shows the failure message.
-                    // Type code 2 is the same one used by GetTreeByID in the edit handlers.
                     DataGridInitializeComponentRefresh(labelstat_list);
 
                     if (treeDeleted)
@@ -143,7 +142,7 @@ namespace omc.src
                 if (edit_stat == null)
                     return;
                 // 得到基站原有数据
-                Tree old_tree = Database.GetTreeByID(2, edit_stat.ID);
+                Tree old_tree = Database.GetTreeByID((int)eTreeType.BTS, edit_stat.ID);
                 // The tree node is fetched before any write, so a missing node aborts with nothing
                 // changed in the database.
                 if (old_tree == null)
@@ -236,7 +235,7 @@ namespace omc.src
                 }
                 
                 // 得到基站原有数据
-                Tree old_tree = Database.GetTreeByID(2, edit_stat.ID);
+                Tree old_tree = Database.GetTreeByID((int)eTreeType.BTS, edit_stat.ID);
                 if (old_tree == null)
                 {
                     System.Windows.MessageBox.Show("Update BTS information fail,please try again", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
