@@ -120,8 +120,7 @@ namespace omc.src
         {
             // Shallow copy: the clone also gets the PropertyChanged delegate, so it starts with
             // the same subscribers.
-            DataGridArea element = (DataGridArea)MemberwiseClone();
-            return element;
+            return MemberwiseClone();
         }// end method
     }// end class
 }// end namespace

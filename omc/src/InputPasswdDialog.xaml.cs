@@ -41,7 +41,7 @@ namespace omc.src
                 {
                     // The password is encrypted as typed, without trimming, and then compared with
                     // the stored encrypted value.
-                    String passwd = Utility.Encrypt(userPasswd.Password.ToString());
+                    String passwd = Utility.Encrypt(userPasswd.Password);
                     // Both the user name and the password must match CurrentUser.
                     if ((mCurrentUser.UserName == userName.Text.Trim()) && (passwd == mCurrentUser.Password))
                     {

@@ -69,11 +69,9 @@ namespace omc.src
         {
             if (MessageBox.Show("Are your sure delete alarm history", "Information", MessageBoxButton.OKCancel, MessageBoxImage.Information) == MessageBoxResult.OK)
             {
-                int id;
                 OpsLog opsLog;
                 foreach (OperationLogElement element in operationLogCollection)
                 {
-                    id = Convert.ToInt32(element.ID);
                     // The OpsLog constructor takes time, detail and area in that order, which is
                     // not the order used by CreateGenericOperationLogData.
                     opsLog = new OpsLog(element.ID,element.MessageType,element.UserName,element.LogTime,element.LogDetail,element.LogArea);

@@ -125,7 +125,7 @@ namespace omc.src
             SystemType = systemType;
             // Hex is set once from the moid as four upper-case hex digits: 0x1A3 gives "0x01A3"
             // and 300 gives "0x012C". Setting Moid later does not update Hex.
-            Hex = string.Format("0x{0:X4}", moid); ;
+            Hex = string.Format("0x{0:X4}", moid);
         }
         #endregion
 

@@ -63,7 +63,7 @@ namespace omc.src
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = "Sound Files (*.wav) | *.wav";
-            openFileDialog.Title = string.Format("Open Sound File");
+            openFileDialog.Title = "Open Sound File";
             openFileDialog.FilterIndex = 0;
             openFileDialog.RestoreDirectory = true;
             // ShowDialog returns bool?, so a cancel or null result keeps the previous path.
@@ -85,7 +85,7 @@ namespace omc.src
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = "Sound Files (*.wav) | *.wav";
-            openFileDialog.Title = string.Format("Open Sound File");
+            openFileDialog.Title = "Open Sound File";
             openFileDialog.FilterIndex = 0;
             openFileDialog.RestoreDirectory = true;
             // Same flow as the major button, but it updates only the minor path.
@@ -107,7 +107,7 @@ namespace omc.src
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = "Sound Files (*.wav) | *.wav";
-            openFileDialog.Title = string.Format("Open Sound File");
+            openFileDialog.Title = "Open Sound File";
             openFileDialog.FilterIndex = 0;
             openFileDialog.RestoreDirectory = true;
             // Same flow as the major button, but it updates only the warning path.

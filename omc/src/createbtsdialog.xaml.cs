@@ -453,11 +453,10 @@ namespace omc.src
         public object Clone()
         {
             // 浅拷贝
-            DataGridBts bts = (DataGridBts)this.MemberwiseClone();
             // The copy is shallow, but every field is a value type or an immutable string, so
             // changing a property on the clone leaves the original untouched. The PropertyChanged
             // delegate is copied too, so the clone notifies the original's listeners.
-            return bts;
+            return this.MemberwiseClone();
         }
     }
 }

@@ -83,7 +83,7 @@ namespace omc.src
 
                 // The site is read again from the database by its key, so the properties dialog
                 // edits the stored record rather than the grid's snapshot row.
-                Site site = Database.GetSiteById((int)o.ID);
+                Site site = Database.GetSiteById(o.ID);
                 if (site != null)
                 {
                     PropertiesSiteDailog properties_site_dialog = new PropertiesSiteDailog(site);
@@ -312,7 +312,7 @@ namespace omc.src
         public Site ToSite()
         {
             return new Site(this.ID, this.PID, this.AreaID, this.SiteIndex, this.SiteId, this.SubId, this.DeviceType,
-                this.IPAddress, (UInt16)this.Port, this.ModelNumber, this.Telphone, this.CommName, this.TableName);
+                this.IPAddress, this.Port, this.ModelNumber, this.Telphone, this.CommName, this.TableName);
         }
         #endregion Public Methods
 

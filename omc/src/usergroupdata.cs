@@ -29,8 +29,7 @@ namespace omc.src
         /// </summary>
         public void CreateGenericUserGroupData(int id, string name, string createTime)
         {
-            UserGroupElement element = new UserGroupElement(id, name, createTime);
-            this.Add(element);
+            this.Add(new UserGroupElement(id, name, createTime));
         }
     }
 
