@@ -41,14 +41,14 @@ namespace omc.src
 
                 // The timestamp uses DateTime.ToString() with the current culture, so its format
                 // depends on machine settings, unlike the fixed format used for areas and sites.
-                Factory _Factory = new Factory(code, name, manufactureflag, addr, linkman, tel, email, DateTime.Now.ToString(), note);
+                Factory factory = new Factory(code, name, manufactureflag, addr, linkman, tel, email, DateTime.Now.ToString(), note);
                 // The dialog stays open on a failed insert so the user can retry with the entered
                 // values.
-                if (Database.InsertFactory(_Factory))
+                if (Database.InsertFactory(factory))
                 {
                     if (CreateFactoryComplated != null)
                     {
-                        CreateFactoryComplated(_Factory, new EventArgs());
+                        CreateFactoryComplated(factory, new EventArgs());
                     }
                     MessageBox.Show("Create factory information successfully", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
                     this.Close();

@@ -227,13 +227,13 @@ namespace omc.src
                 if (newArea != null)
                 {
                     ///获取父节点的ID
-                    Tree partenTree = Database.GetTreeByID((int)eTreeType.ARE, parent.ID);
-                    if(partenTree == null)
+                    Tree parentTree = Database.GetTreeByID((int)eTreeType.ARE, parent.ID);
+                    if(parentTree == null)
                     {
                         Database.DeleteArea(newArea);
                         return false;
                     }
-                    Tree newTree = new Tree((int)eTreeType.ARE, newArea.ID, partenTree.ID, 0, newArea.AreaName);
+                    Tree newTree = new Tree((int)eTreeType.ARE, newArea.ID, parentTree.ID, 0, newArea.AreaName);
                     result = Database.InsertTreeElement(newTree);
                     if (!result)
                     {
@@ -269,13 +269,13 @@ namespace omc.src
                 if (newElement != null)
                 {
                     ///获取父节点的ID
-                    Tree partenTree = Database.GetTreeByID((int)eTreeType.ARE, parent.ID);
-                    if (partenTree == null)
+                    Tree parentTree = Database.GetTreeByID((int)eTreeType.ARE, parent.ID);
+                    if (parentTree == null)
                     {
                         Database.DeleteBaseStat(newElement);
                         return false;
                     }
-                    Tree newTree = new Tree((int)eTreeType.BTS, newElement.ID, partenTree.ID, 0, element.BaseStatName);
+                    Tree newTree = new Tree((int)eTreeType.BTS, newElement.ID, parentTree.ID, 0, element.BaseStatName);
                     result = Database.InsertTreeElement(newTree);
                     if (!result)
                     {

@@ -51,10 +51,10 @@ namespace omc.src
 
                 // A code that does not parse as a decimal integer is ignored silently, and
                 // BaseStatCode keeps whatever default BaseStat gives it.
-                int hex = 0;
-                if (int.TryParse(this.btsCodeTextBox.Text.Trim(), out hex) == true)
+                int code = 0;
+                if (int.TryParse(this.btsCodeTextBox.Text.Trim(), out code) == true)
                 {
-                    baseStat.BaseStatCode = hex;
+                    baseStat.BaseStatCode = code;
                 }
 
                 // The untrimmed name is stored even though the check above trimmed it.

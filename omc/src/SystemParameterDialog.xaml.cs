@@ -28,32 +28,32 @@ namespace omc.src
             int index = 0;
 
             majorPath = args.MajorText;
-            string tmter = args.MajorText;
-            index = tmter.LastIndexOf("\\");
+            string fileName = args.MajorText;
+            index = fileName.LastIndexOf("\\");
             if (index >= 0)
             {
                 // For example, "C:\sounds\alarm.wav" has index 9 and length 19, so Substring(10,
                 // 9) gives "alarm.wav".
-                tmter = tmter.Substring(index + 1, tmter.Length - index - 1);
-                majorPathTextBox.Text = tmter;
+                fileName = fileName.Substring(index + 1, fileName.Length - index - 1);
+                majorPathTextBox.Text = fileName;
             }
 
-            tmter = args.MinorText;
+            fileName = args.MinorText;
             minorPath = args.MinorText;
-            index = tmter.LastIndexOf("\\");
+            index = fileName.LastIndexOf("\\");
             if (index >= 0)
             {
-                tmter = tmter.Substring(index + 1, tmter.Length - index - 1);
-                minorPathTextBox.Text = tmter;
+                fileName = fileName.Substring(index + 1, fileName.Length - index - 1);
+                minorPathTextBox.Text = fileName;
             }
 
-            tmter = args.WarningText;
+            fileName = args.WarningText;
             warningPath = args.WarningText;
-            index = tmter.LastIndexOf("\\");
+            index = fileName.LastIndexOf("\\");
             if (index >= 0)
             {
-                tmter = tmter.Substring(index + 1, tmter.Length - index - 1);
-                warningPathTextBox.Text = tmter;
+                fileName = fileName.Substring(index + 1, fileName.Length - index - 1);
+                warningPathTextBox.Text = fileName;
             }
 
             boxOpenSound.IsChecked = args.IsOpenSound;
@@ -71,12 +71,12 @@ namespace omc.src
             {
                 majorPath = openFileDialog.FileName;
                 int index = 0;
-                string tmter = majorPath;
-                index = tmter.LastIndexOf("\\");
+                string fileName = majorPath;
+                index = fileName.LastIndexOf("\\");
                 if (index >= 0)
                 {
-                    tmter = tmter.Substring(index + 1, tmter.Length - index - 1);
-                    majorPathTextBox.Text = tmter;
+                    fileName = fileName.Substring(index + 1, fileName.Length - index - 1);
+                    majorPathTextBox.Text = fileName;
                 }
             }
         }
@@ -93,12 +93,12 @@ namespace omc.src
             {
                 minorPath = openFileDialog.FileName;
                 int index = 0;
-                string tmter = minorPath;
-                index = tmter.LastIndexOf("\\");
+                string fileName = minorPath;
+                index = fileName.LastIndexOf("\\");
                 if (index >= 0)
                 {
-                    tmter = tmter.Substring(index + 1, tmter.Length - index - 1);
-                    minorPathTextBox.Text = tmter;
+                    fileName = fileName.Substring(index + 1, fileName.Length - index - 1);
+                    minorPathTextBox.Text = fileName;
                 }
             }
         }
@@ -115,12 +115,12 @@ namespace omc.src
             {
                 warningPath = openFileDialog.FileName;
                 int index = 0;
-                string tmter = warningPath;
-                index = tmter.LastIndexOf("\\");
+                string fileName = warningPath;
+                index = fileName.LastIndexOf("\\");
                 if (index >= 0)
                 {
-                    tmter = tmter.Substring(index + 1, tmter.Length - index - 1);
-                    warningPathTextBox.Text = tmter;
+                    fileName = fileName.Substring(index + 1, fileName.Length - index - 1);
+                    warningPathTextBox.Text = fileName;
                 }
             }
         }

@@ -26,8 +26,8 @@ namespace omc.src
 
             // The grid starts with every row from GetBaseStatAll. The area is not used to filter
             // the list here.
-            List<BaseStat> labelstat_list = Database.GetBaseStatAll();
-            DataGridInitializeComponentRefresh(labelstat_list);
+            List<BaseStat> baseStat_list = Database.GetBaseStatAll();
+            DataGridInitializeComponentRefresh(baseStat_list);
         }
         #endregion Constructors
 
@@ -72,8 +72,8 @@ namespace omc.src
                     // 事件传递 暴露给了 newareadialog中
                     CreateBtsEventCompleted(this, ee);
                     // 刷新datagrid数据
-                    List<BaseStat> labelstat_list = Database.GetBaseStatAll();
-                    DataGridInitializeComponentRefresh(labelstat_list);
+                    List<BaseStat> baseStat_list = Database.GetBaseStatAll();
+                    DataGridInitializeComponentRefresh(baseStat_list);
 
                 }
                 return;
@@ -88,24 +88,24 @@ namespace omc.src
             try
             {
                 // 获取选定的记录
-                DataGridBts o = (DataGridBts)(btsDataGrid.SelectedItem);
+                DataGridBts bts = (DataGridBts)(btsDataGrid.SelectedItem);
 
-                if (o == null)
+                if (bts == null)
                 {
                     System.Windows.MessageBox.Show("Please select BTS information try again", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
                 }
 
                 // 进行基站表删除
-                if (Database.DeleteBaseStat(o.DataGridBtsToBaseStat()))
+                if (Database.DeleteBaseStat(bts.DataGridBtsToBaseStat()))
                 {
                     // 如果成功则 进行Tree表的删除
-                    bool treeDeleted = Database.DeleteTreeByNameType((int)eTreeType.BTS, o.BtsName);
+                    bool treeDeleted = Database.DeleteTreeByNameType((int)eTreeType.BTS, bts.BtsName);
                     // 刷新datagrid
-                    List<BaseStat> labelstat_list = Database.GetBaseStatAll();
+                    List<BaseStat> baseStat_list = Database.GetBaseStatAll();
                     // The tree node is removed only after DeleteBaseStat returned true. The grid
                     // is refreshed either way, and a failed node delete shows the failure message.
-                    DataGridInitializeComponentRefresh(labelstat_list);
+                    DataGridInitializeComponentRefresh(baseStat_list);
 
                     if (treeDeleted)
                         System.Windows.MessageBox.Show("Delete BTS information successfully", "information", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -126,14 +126,14 @@ namespace omc.src
         private void btnEdit_ClickHandler(object sender, RoutedEventArgs e)
         {
             // 获取选定的记录
-            DataGridBts o = (DataGridBts)(btsDataGrid.SelectedItem);
-            if (o == null)
+            DataGridBts bts = (DataGridBts)(btsDataGrid.SelectedItem);
+            if (bts == null)
             {
                 System.Windows.MessageBox.Show("Please select BTS information try again", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
             // 传递基站名称
-            EditBTSDialog dlg = new EditBTSDialog(o);
+            EditBTSDialog dlg = new EditBTSDialog(bts);
             dlg.EditBtsEventCompleted += (ss, ee) =>
             {
                 // 得到编辑过的基站区域
@@ -158,9 +158,9 @@ namespace omc.src
                 if (Database.UpdateBaseStat(edit_stat) && Database.UpdateTreeElement(old_tree))
                 {
                     // 刷新datagrid
-                    List<BaseStat> labelstat_list = Database.GetBaseStatAll();
+                    List<BaseStat> baseStat_list = Database.GetBaseStatAll();
                     // The grid reloads every base station, dropping any search filter.
-                    DataGridInitializeComponentRefresh(labelstat_list);
+                    DataGridInitializeComponentRefresh(baseStat_list);
                     System.Windows.MessageBox.Show("Update BTS information successfully", "information", MessageBoxButton.OK, MessageBoxImage.Information);
                 }
                 else
@@ -214,15 +214,15 @@ namespace omc.src
         private void DataGridRow_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // 获取选定的记录
-            DataGridBts o = (DataGridBts)(btsDataGrid.SelectedItem);
+            DataGridBts bts = (DataGridBts)(btsDataGrid.SelectedItem);
             // This handler matches Edit, except that a null converted row shows a failure message
             // instead of returning silently.
-            if (o == null)
+            if (bts == null)
             {
                 System.Windows.MessageBox.Show("Please select BTS information try again", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
-            EditBTSDialog dlg = new EditBTSDialog(o);
+            EditBTSDialog dlg = new EditBTSDialog(bts);
             dlg.EditBtsEventCompleted += (ss, ee) =>
             {
                 //得到编辑过的基站区域
@@ -338,7 +338,7 @@ namespace omc.src
         private string _btsCID;
         private string _btsX;
         private string _btsY;
-        private string _btsPncch;
+        private string _btsPNBCCH64;
         private string _btsDetail;
         private string _createDate;
         #endregion
@@ -413,8 +413,8 @@ namespace omc.src
         /// </summary>
         public string BtsPNBCCH64
         {
-            get { return _btsPncch; }
-            set { _btsPncch = value; OnPropertyChanged("BtsPNBCCH64"); }
+            get { return _btsPNBCCH64; }
+            set { _btsPNBCCH64 = value; OnPropertyChanged("BtsPNBCCH64"); }
         }
         /// <summary>
         /// 基站详细描述信息

@@ -23,7 +23,7 @@ namespace omc.src
         Tree mCurrentTree = new Tree();
 
         List<string> devTypeList = new List<string>();
-        int mAreaMaxId = 0;
+        int mSiteIndex = 0;
         #endregion
 
 
@@ -40,11 +40,11 @@ namespace omc.src
 
         void CreateSiteDialogUIInitializeComponent()
         {
-            List<DevType> mDevTypeList = Database.GetMDevTypeAll();
+            List<DevType> devTypes = Database.GetMDevTypeAll();
             
             //将从数据库中读取到的devType转换成字符串列表
             devTypeList.Clear();
-            foreach (DevType devType in mDevTypeList)
+            foreach (DevType devType in devTypes)
             {
                 devTypeList.Add(String.Format("{0}. {1}",devType.Key,devType.Name));
             }
@@ -53,10 +53,10 @@ namespace omc.src
             areaTextBox.Text = mCurrentArea.AreaName;
 
             ///获取新站点的ID值
-            mAreaMaxId = Database.GetSiteIndexByPid(mCurrentArea.ID);
-            mAreaMaxId++;
+            mSiteIndex = Database.GetSiteIndexByPid(mCurrentArea.ID);
+            mSiteIndex++;
 
-            siteNumberTextBox.Text = String.Format("{0:D2}{1:D6}", mCurrentArea.AreaID, mAreaMaxId);
+            siteNumberTextBox.Text = String.Format("{0:D2}{1:D6}", mCurrentArea.AreaID, mSiteIndex);
         }
 
         #endregion
@@ -111,7 +111,7 @@ namespace omc.src
                 site.SiteId = sid;
                 site.SubId = subId;
                 site.AreaID = mCurrentArea.ID;
-                site.SiteIndex = mAreaMaxId;
+                site.SiteIndex = mSiteIndex;
                 site.CreateDate = DateTime.Now.ToString();
                 site.SiteName = siteNameTextBox.Text.Trim();
                 site.sProtocol = protocolTypeComboBox.Text.Trim();
@@ -123,10 +123,10 @@ namespace omc.src
                 }
 
                 //首先获取要添加的子站点数量，如果数量是0则返回
-                int newSitCount = 0;
+                int subSiteCount = 0;
                 // Anything in the sub-site box that is not a number, including "None", means no
                 // sub-sites; the main site still counts as created.
-                if (!Int32.TryParse(subSiteCountComboBox.Text.Trim(), out newSitCount))
+                if (!Int32.TryParse(subSiteCountComboBox.Text.Trim(), out subSiteCount))
                 {
                     if (CreateSiteHandler != null)
                     {
@@ -137,7 +137,7 @@ namespace omc.src
                     return;
                 }
 
-                if (newSitCount <= 0)
+                if (subSiteCount <= 0)
                 {
                     if (CreateSiteHandler != null)
                     {
@@ -161,7 +161,7 @@ namespace omc.src
                 // The same Site object is reused for every sub-site; SubId runs 1 to the count,
                 // and SiteIndex and PID are changed in place each pass.
                 bool subSitesSaved = true;
-                for (int i = 1; i <= newSitCount; i++)
+                for (int i = 1; i <= subSiteCount; i++)
                 {
                     //批量更新站点的信息，注意站点信息和父节点
                     site.SiteIndex += 1;

@@ -74,8 +74,8 @@ namespace omc.src
             try
             {
                 // 获取选定的记录
-                SiteElement o = (SiteElement)(siteDataGridView.SelectedItem);
-                if (o == null)
+                SiteElement element = (SiteElement)(siteDataGridView.SelectedItem);
+                if (element == null)
                 {
                     System.Windows.MessageBox.Show("Please select delete item try again", "Prompt ...", MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
                     return;
@@ -83,7 +83,7 @@ namespace omc.src
 
                 // The site is read again from the database by its key, so the properties dialog
                 // edits the stored record rather than the grid's snapshot row.
-                Site site = Database.GetSiteById(o.ID);
+                Site site = Database.GetSiteById(element.ID);
                 if (site != null)
                 {
                     PropertiesSiteDailog properties_site_dialog = new PropertiesSiteDailog(site);
