@@ -34,7 +34,7 @@ namespace omc.src
                 string name = factoryNameBox.Text.Trim();
                 string manufactureflag = factoryFlagBox.Text.Trim();
                 string addr = factoryAddrBox.Text.Trim();
-                string linkman = linkMaxBox.Text.Trim();
+                string linkman = linkManBox.Text.Trim();
                 string tel = linkTelBox.Text.Trim();
                 string email = emailBox.Text.Trim();
                 string note = noteBox.Text.Trim();

@@ -32,7 +32,7 @@ namespace omc.src
             factoryNameBox.Text = element.FactoryName;
             factoryFlagBox.Text = element.FactoryFlag;
             factoryAddrBox.Text = element.FactoryAddr;
-            linkMaxBox.Text = element.LinkMan;
+            linkManBox.Text = element.LinkMan;
             linkTelBox.Text = element.LinkTel;
             emailBox.Text = element.Email;
             noteBox.Text = element.Note;
@@ -53,7 +53,7 @@ namespace omc.src
                 var fname = factoryNameBox.Text.Trim();
                 var fflag = factoryFlagBox.Text.Trim();
                 var faddr = factoryAddrBox.Text.Trim();
-                var fman = linkMaxBox.Text.Trim();
+                var fman = linkManBox.Text.Trim();
                 var ftel = linkTelBox.Text.Trim();
                 var fmail = emailBox.Text.Trim();
                 var fnote = noteBox.Text.Trim();
