@@ -52,8 +52,8 @@ namespace omc.src
         {
             System.Collections.Generic.List<Factory> factoryList = null;
 
-            string sqlCommand = textKeywordBox.Text.Trim();
-            if (String.IsNullOrEmpty(sqlCommand))
+            string keywords = textKeywordBox.Text.Trim();
+            if (String.IsNullOrEmpty(keywords))
             {
                 factoryList = Database.GetFactoryAll();
             }
@@ -62,12 +62,12 @@ namespace omc.src
                 // Doubling single quotes keeps a typed quote inside the quoted literal: O'Neil
                 // becomes O''Neil, giving FactName like '%O''Neil%' and the same for each other
                 // column.
-                string escaped = sqlCommand.Replace("'", "''");
+                string escaped = keywords.Replace("'", "''");
                 // All five placeholders take the same escaped text, and a match in any one column
                 // is enough.
-                string keyword = String.Format("FactName like '%{0}%' or FactAddr like '%{1}%'" +
+                string where = String.Format("FactName like '%{0}%' or FactAddr like '%{1}%'" +
                     "or LinkTel like '%{2}%'or Linkman like '%{3}%'or Email like '%{4}%'", escaped, escaped, escaped, escaped, escaped);
-                factoryList = Database.GetSearchFactoryByKeywords(keyword);
+                factoryList = Database.GetSearchFactoryByKeywords(where);
             }
 
             FactoryInfoDatabaseToCollection(factoryList);
