@@ -291,7 +291,7 @@ namespace omc.src
         /// </summary>
         /// <param name="bts"></param>
         /// <returns></returns>
-        public bool DeleteBtsFormDatabase(BaseStat bts)
+        public bool DeleteBtsFromDatabase(BaseStat bts)
         {
             Tree currentSelectedTree = Database.GetTreeByID((int)eTreeType.BTS, bts.ID);
             if (currentSelectedTree == null)
@@ -309,7 +309,7 @@ namespace omc.src
 
 
         //删除站点
-        public Boolean DeleteSiteFormDatabase(Site site)
+        public Boolean DeleteSiteFromDatabase(Site site)
         {
 
             Tree currentSelectedTree = Database.GetTreeByID((int)eTreeType.SITE, site.ID);
@@ -332,7 +332,7 @@ namespace omc.src
 
         }
 
-        public bool DeleteAreaFormDatabase(Area area)
+        public bool DeleteAreaFromDatabase(Area area)
         {
             Tree currentSelectedTree = Database.GetTreeByID((int)eTreeType.ARE, area.ID);
 

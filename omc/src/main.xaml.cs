@@ -1647,7 +1647,7 @@ namespace omc.src
                                 return;
                             }
 
-                            if (dbBusiness.DeleteSiteFormDatabase(site))
+                            if (dbBusiness.DeleteSiteFromDatabase(site))
                             {                                
                                 MessageBox.Show("Delete the site successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                             }
@@ -1665,7 +1665,7 @@ namespace omc.src
                                 return;
                             }
 
-                            if (dbBusiness.DeleteBtsFormDatabase(bts))
+                            if (dbBusiness.DeleteBtsFromDatabase(bts))
                             {                              
                                 MessageBox.Show("Delete the bts successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                             }
@@ -1684,7 +1684,7 @@ namespace omc.src
                                 return;
                             }
 
-                            if (dbBusiness.DeleteAreaFormDatabase(area))
+                            if (dbBusiness.DeleteAreaFromDatabase(area))
                             {                               
                                 MessageBox.Show("Delete the site successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                             }

@@ -94,13 +94,13 @@ namespace omc.Tests
             Assert.True(_business.CreateSiteToDatabase(NewSite(area, mainNode, 12000001, 1, "Sub"), mainNode));
             Site sub = Database.GetSiteBySiteId(12000001, 1);
 
-            Assert.False(_business.DeleteSiteFormDatabase(main));
+            Assert.False(_business.DeleteSiteFromDatabase(main));
             Assert.NotNull(Database.GetSiteBySiteId(12000001, 0));
             Assert.NotNull(Database.GetTreeById(mainNode.ID));
             Assert.True(TableExists(main.TableName));
 
-            Assert.True(_business.DeleteSiteFormDatabase(sub));
-            Assert.True(_business.DeleteSiteFormDatabase(main));
+            Assert.True(_business.DeleteSiteFromDatabase(sub));
+            Assert.True(_business.DeleteSiteFromDatabase(main));
             Assert.Null(Database.GetSiteBySiteId(12000001, 0));
             Assert.Null(Database.GetTreeById(mainNode.ID));
             Assert.False(TableExists(main.TableName));
@@ -148,7 +148,7 @@ namespace omc.Tests
 
             // A BTS that holds a node is refused and keeps its own node.
             Assert.True(Database.InsertTreeElement(new Tree((int)eTreeType.SITE, 0, btsNode.ID, 0, "Held site")));
-            Assert.False(_business.DeleteBtsFormDatabase(storedBts));
+            Assert.False(_business.DeleteBtsFromDatabase(storedBts));
             Assert.NotNull(Database.GetTreeById(btsNode.ID));
             Assert.True(Database.DeleteTreeByNameType((int)eTreeType.SITE, "Held site"));
 
@@ -158,13 +158,13 @@ namespace omc.Tests
             child.AreaID = area.ID;
             child.BaseStatName = "Area BTS";
             Assert.True(_business.CreateBtsToDatabase(child, area));
-            Assert.False(_business.DeleteAreaFormDatabase(area));
+            Assert.False(_business.DeleteAreaFromDatabase(area));
             Assert.NotNull(Database.GetAreaByID(area.ID));
             Assert.NotNull(Database.GetTreeById(areaNode.ID));
 
-            Assert.True(_business.DeleteBtsFormDatabase(Database.GetBaseStatByName("Area BTS")));
-            Assert.True(_business.DeleteAreaFormDatabase(area));
-            Assert.True(_business.DeleteBtsFormDatabase(storedBts));
+            Assert.True(_business.DeleteBtsFromDatabase(Database.GetBaseStatByName("Area BTS")));
+            Assert.True(_business.DeleteAreaFromDatabase(area));
+            Assert.True(_business.DeleteBtsFromDatabase(storedBts));
             Assert.Null(Database.GetAreaByID(area.ID));
             Assert.Null(Database.GetTreeById(areaNode.ID));
             Assert.Null(Database.GetBaseStatByName("Root BTS"));
