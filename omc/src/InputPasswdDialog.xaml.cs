@@ -15,7 +15,7 @@ namespace omc.src
     /// </summary>
     public partial class InputPasswdDialog : Window
     {
-        public event InputPasswordDelegateHandler InputPasswordDelegateHandler;
+        public event InputPasswordDelegateHandler InputPasswordCompleted;
 
         private User mCurrentUser;
 
@@ -37,7 +37,7 @@ namespace omc.src
             try
             {
                 // With no subscriber, OK does nothing and the dialog stays open.
-                if (InputPasswordDelegateHandler != null)
+                if (InputPasswordCompleted != null)
                 {
                     // The password is encrypted as typed, without trimming, and then compared with
                     // the stored encrypted value.
@@ -46,7 +46,7 @@ namespace omc.src
                     if ((mCurrentUser.UserName == userName.Text.Trim()) && (passwd == mCurrentUser.Password))
                     {
                         // Subscribers receive the encrypted password, not the typed text.
-                        InputPasswordDelegateHandler(this, new InputEventArgs(passwd));
+                        InputPasswordCompleted(this, new InputEventArgs(passwd));
                         this.Close();
                     }
                     else

@@ -113,7 +113,7 @@ namespace omc.src
             if (string.IsNullOrEmpty(mCurrentPassword) || mCurrentPassword != mCurrentUser.Password)
             {
                 InputPasswdDialog dialog = new InputPasswdDialog(mCurrentUser);
-                dialog.InputPasswordDelegateHandler += new InputPasswordDelegateHandler(
+                dialog.InputPasswordCompleted += new InputPasswordDelegateHandler(
                     delegate(object s, InputEventArgs r)
                     {
                         mCurrentPassword = r.Password;
@@ -156,7 +156,7 @@ namespace omc.src
             if (string.IsNullOrEmpty(mCurrentPassword) || mCurrentPassword != mCurrentUser.Password)
             {
                 InputPasswdDialog dialog = new InputPasswdDialog(mCurrentUser);
-                dialog.InputPasswordDelegateHandler += new InputPasswordDelegateHandler(
+                dialog.InputPasswordCompleted += new InputPasswordDelegateHandler(
                     delegate(object s, InputEventArgs r)
                     {
                         mCurrentPassword = r.Password;
@@ -189,7 +189,7 @@ namespace omc.src
             if (string.IsNullOrEmpty(mCurrentPassword) || mCurrentPassword != mCurrentUser.Password)
             {
                 InputPasswdDialog dialog = new InputPasswdDialog(mCurrentUser);
-                dialog.InputPasswordDelegateHandler += new InputPasswordDelegateHandler(
+                dialog.InputPasswordCompleted += new InputPasswordDelegateHandler(
                     delegate(object s, InputEventArgs r)
                     {
                         mCurrentPassword = r.Password;
@@ -233,7 +233,7 @@ namespace omc.src
             if (string.IsNullOrEmpty(mCurrentPassword) || mCurrentPassword != mCurrentUser.Password)
             {
                 InputPasswdDialog dialog = new InputPasswdDialog(mCurrentUser);
-                dialog.InputPasswordDelegateHandler += new InputPasswordDelegateHandler(
+                dialog.InputPasswordCompleted += new InputPasswordDelegateHandler(
                     delegate(object s, InputEventArgs r)
                     {
                         mCurrentPassword = r.Password;
