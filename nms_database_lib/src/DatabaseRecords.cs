@@ -211,7 +211,7 @@ namespace nms_database_lib
             return new DevType(GetInt(r, (int)DevTypeColumn.ID), GetInt(r, (int)DevTypeColumn.sKey), GetText(r, (int)DevTypeColumn.sName));
         }
 
-        public static List<DevType> GetMDevTypeAll()
+        public static List<DevType> GetDevTypeAll()
         {
             return Query(ReadDevType, SelectDevType + " ORDER BY sKey");
         }

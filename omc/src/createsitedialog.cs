@@ -40,7 +40,7 @@ namespace omc.src
 
         void CreateSiteDialogUIInitializeComponent()
         {
-            List<DevType> devTypes = Database.GetMDevTypeAll();
+            List<DevType> devTypes = Database.GetDevTypeAll();
             
             //将从数据库中读取到的devType转换成字符串列表
             devTypeList.Clear();
