@@ -288,7 +288,7 @@ namespace omc
         /// <summary>
         /// The entry of the list with that moid, or null.
         /// </summary>
-        public Moid FindMoidFormList(List<Moid> list, ushort moid)
+        public Moid FindMoidFromList(List<Moid> list, ushort moid)
         {
             foreach (Moid item in list)
             {

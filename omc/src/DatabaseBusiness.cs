@@ -36,7 +36,7 @@ namespace omc.src
 
                  // Objects whose Moid is not in the master list are skipped silently, so the saved
                  // table can hold fewer rows than mapLayer.objects.
-                 moid = dataGridHelper.FindMoidFormList(moidList,monitorObj.Moid);
+                 moid = dataGridHelper.FindMoidFromList(moidList,monitorObj.Moid);
                  if(moid == null)
                      continue;
 
