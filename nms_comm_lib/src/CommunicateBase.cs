@@ -11,7 +11,7 @@ namespace nms_comm_lib
     /// <summary>
     /// The links of the program to its repeaters: a UDP port, a TCP (GPRS) server, direct serial
     /// lines (KZG), SMS modems and CSD dial-up modems. Every received frame or modem text is
-    /// raised through CommunDataReceiveComplated; the events are raised one at a time from one
+    /// raised through CommunDataReceiveCompleted; the events are raised one at a time from one
     /// thread of this object, so a handler may send (and wait for a modem) while the links go on
     /// reading.
     /// </summary>
@@ -37,12 +37,12 @@ namespace nms_comm_lib
         /// <summary>
         /// A whole frame or a modem text came in on a link.
         /// </summary>
-        public event CommunDataReceiveHandler CommunDataReceiveComplated;
+        public event CommunDataReceiveHandler CommunDataReceiveCompleted;
 
         /// <summary>
         /// A step of a CSD dial-up.
         /// </summary>
-        public event SerialCsdOpsReceiveHandler CommunCsdOpsReceiveComplated;
+        public event SerialCsdOpsReceiveHandler CommunCsdOpsReceiveCompleted;
 
         /// <summary>
         /// The result of an AT command of an SMS modem's initialisation.
@@ -86,7 +86,7 @@ namespace nms_comm_lib
         {
             this._events.Add(() =>
             {
-                CommunDataReceiveHandler handler = this.CommunDataReceiveComplated;
+                CommunDataReceiveHandler handler = this.CommunDataReceiveCompleted;
                 if (handler != null)
                     handler(sender, e);
             });
@@ -96,7 +96,7 @@ namespace nms_comm_lib
         {
             this._events.Add(() =>
             {
-                SerialCsdOpsReceiveHandler handler = this.CommunCsdOpsReceiveComplated;
+                SerialCsdOpsReceiveHandler handler = this.CommunCsdOpsReceiveCompleted;
                 if (handler != null)
                     handler(this, new CsdEventArgs(step));
             });

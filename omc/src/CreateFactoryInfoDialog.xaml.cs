@@ -14,7 +14,7 @@ namespace omc.src
         /// Raised only after the insert succeeds. The sender is the new Factory object, not this
         /// dialog.
         /// </summary>
-        public event EventHandler CreateFactoryComplated;//新建厂家信息完毕返回操作
+        public event EventHandler CreateFactoryCompleted;//新建厂家信息完毕返回操作
 
         public CreateFactoryInfoDialog()
         {
@@ -46,9 +46,9 @@ namespace omc.src
                 // values.
                 if (Database.InsertFactory(factory))
                 {
-                    if (CreateFactoryComplated != null)
+                    if (CreateFactoryCompleted != null)
                     {
-                        CreateFactoryComplated(factory, new EventArgs());
+                        CreateFactoryCompleted(factory, new EventArgs());
                     }
                     MessageBox.Show("Create factory information successfully", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
                     this.Close();

@@ -16,7 +16,7 @@ namespace omc.src
         /// <summary>
         /// Raised only after the insert succeeds.
         /// </summary>
-        public event EventHandler CreateProtocolParametersComplated;
+        public event EventHandler CreateProtocolParametersCompleted;
         public CreateProtocolParametersDialog()
         {
             InitializeComponent();
@@ -85,9 +85,9 @@ namespace omc.src
                 Moid moid = element.ToMoid();
                 if (nms_database_lib.Database.InsertMoid(moid) == true)
                 {
-                    if (this.CreateProtocolParametersComplated != null)
+                    if (this.CreateProtocolParametersCompleted != null)
                     {
-                        this.CreateProtocolParametersComplated(this, new EventArgs());
+                        this.CreateProtocolParametersCompleted(this, new EventArgs());
                     }
 
                     MessageBox.Show("Create the moid successfully", "Prompt ...", MessageBoxButton.OK, MessageBoxImage.Asterisk);

@@ -80,7 +80,7 @@ namespace omc.src
         private void btnNew_ClickHandler(object sender, RoutedEventArgs e)
         {
             CreateFactoryInfoDialog dlg = new CreateFactoryInfoDialog();
-            dlg.CreateFactoryComplated += delegate(object ss, EventArgs ee)
+            dlg.CreateFactoryCompleted += delegate(object ss, EventArgs ee)
             {
                 System.Collections.Generic.List<Factory> factoryList = Database.GetFactoryAll();
 

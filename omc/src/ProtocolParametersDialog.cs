@@ -167,7 +167,7 @@ namespace omc.src
             }
 
             CreateProtocolParametersDialog create = new CreateProtocolParametersDialog();
-            create.CreateProtocolParametersComplated += new EventHandler(
+            create.CreateProtocolParametersCompleted += new EventHandler(
                 delegate(object ss, EventArgs ee)
                 {
                     // The list refreshes only when the create dialog raises its completed event.

@@ -535,12 +535,12 @@ namespace omc.src
                     catch (Exception ex) { this.LogAsciiComponentProcess(MessageType.ERR, ex.Message); }
                 }
 
-                this.communicateBase.CommunDataReceiveComplated += new CommunDataReceiveHandler((s, e) =>
+                this.communicateBase.CommunDataReceiveCompleted += new CommunDataReceiveHandler((s, e) =>
                 {
                     this.Dispatcher.Invoke(new CommunDataReceiveHandler(OnCommunDataReceiveHandler), s, e);
                 });
 
-                this.communicateBase.CommunCsdOpsReceiveComplated += new SerialCsdOpsReceiveHandler((s, e) =>
+                this.communicateBase.CommunCsdOpsReceiveCompleted += new SerialCsdOpsReceiveHandler((s, e) =>
                 {
                     this.mCsdDailDialog.Dispatcher.Invoke(new SerialCsdOpsReceiveHandler(OnSerialCsdOpsReceiveHandler), s, e);
                 });

@@ -25,7 +25,7 @@ namespace omc.Tests
 
         public CommunicateTests()
         {
-            this.comm.CommunDataReceiveComplated += (s, e) => this.received.Add(Tuple.Create(s, e));
+            this.comm.CommunDataReceiveCompleted += (s, e) => this.received.Add(Tuple.Create(s, e));
         }
 
         public void Dispose()

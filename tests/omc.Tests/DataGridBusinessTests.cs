@@ -44,7 +44,7 @@ namespace omc.Tests
 
         public DataGridBusinessTests(MariaDbFixture db)
         {
-            _comm.CommunDataReceiveComplated += (s, e) => _received.Add(e);
+            _comm.CommunDataReceiveCompleted += (s, e) => _received.Add(e);
             Assert.True(_comm.CreateUDPServer(0));
         }
 

@@ -47,8 +47,8 @@ namespace omc.Tests
             for (int i = 0; i < 100 && !(File.Exists(this.omcPort) && File.Exists(this.devicePort)); i++)
                 Thread.Sleep(50);
 
-            this.comm.CommunDataReceiveComplated += (s, e) => this.received.Add(e);
-            this.comm.CommunCsdOpsReceiveComplated += (s, e) => this.steps.Add(e.Step);
+            this.comm.CommunDataReceiveCompleted += (s, e) => this.received.Add(e);
+            this.comm.CommunCsdOpsReceiveCompleted += (s, e) => this.steps.Add(e.Step);
             this.comm.CommunSmsAtInitResultHandler += (text) => this.atResults.Add(text);
         }
 
