@@ -100,24 +100,24 @@ namespace nms_usercontrol_libs.src
         }
 
         /// <summary>
-        /// Node types 1, 2 and 3 map to the city, bts and repeater icons. Any other type leaves
+        /// Area, BTS and site nodes map to the city, bts and repeater icons. Any other type leaves
         /// Icon unset.
         /// </summary>
         private void SetTreeViewNodeIcon(PropertyNodeItem nodeItem)
         {
             switch (nodeItem.NodeType)
             {
-                case 2:
+                case (int)TreeNodeType.BST:
                     {
                         nodeItem.Icon = "/nms_usercontrol_libs;component/images/bts_16.png";
                     }
                     break;
-                case 1:
+                case (int)TreeNodeType.Area:
                     {
                         nodeItem.Icon = "/nms_usercontrol_libs;component/images/city_16.png";
                     }
                     break;
-                case 3:
+                case (int)TreeNodeType.Site:
                     {
                         nodeItem.Icon = "/nms_usercontrol_libs;component/images/repeater_16.png";
                     }
@@ -136,8 +136,8 @@ namespace nms_usercontrol_libs.src
             {
                 if(element != null)
                 {
-                    // Entries with node type 1 and NodeID 0 are never shown as roots.
-                    if(element.NodeType == 1 && element.NodeID == 0)
+                    // The folder entry, with NodeID 0, is never shown as a root.
+                    if(element.NodeType == (int)TreeNodeType.Folder && element.NodeID == 0)
                     {
                         continue;
                     }
