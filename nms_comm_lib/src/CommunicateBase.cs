@@ -153,20 +153,19 @@ namespace nms_comm_lib
                 {
                     data = udp.Receive(ref remote);
                 }
-                catch (SocketException)
+                catch (Exception exception)
                 {
-                    // A datagram earlier sent to a closed port comes back as an error on some
-                    // systems; the socket itself is still good unless it was closed.
+                    // Stop() takes the client off the list before it closes it, and Receive then
+                    // throws whatever it meets: the thread ends. A datagram earlier sent to a closed
+                    // port comes back as a SocketException on some systems; the socket is still good.
                     lock (this._sync)
                     {
-                        if (!this._udpServers.Contains(udp))
+                        if (!this._udpServers.Contains(udp) || exception is ObjectDisposedException)
                             return;
                     }
+                    if (!(exception is SocketException))
+                        throw;
                     continue;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
                 }
 
                 CommuEventArgs e = new CommuEventArgs(data, remote);
